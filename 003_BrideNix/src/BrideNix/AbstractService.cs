@@ -12,7 +12,7 @@ namespace BrideNix
         /// <summary>
         /// Every page path is appended to this base URL.
         /// </summary>
-        private static string SERVER_URL = "https://news-service.example";
+        public static string SERVER_URL = "https://news-service.example";
 
         /// <summary>
         /// Does the http request is donne
