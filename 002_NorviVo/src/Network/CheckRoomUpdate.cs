@@ -201,7 +201,7 @@ namespace NorviVo.Network
                 // The room is deleted and Online cleared only after the save is written, then the
                 // scene reloads to start offline play from it.
                 Helper.Utilities.DataManager.SaveBinaryData(Application.persistentDataPath + "/save.bytes", data);
-                AsynchronousNetwork.instance.DeleteRoom(AsynchronousNetwork.instance.roomID);
+                AsynchronousNetwork.instance.DeleteRoom(AsynchronousNetwork.instance.roomID, null);
 
                 PlayerSettings.instance.Add("Online", false);
 

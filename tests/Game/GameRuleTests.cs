@@ -1,0 +1,213 @@
+using Helper.Utilities;
+using NorviVo.Engine;
+using NorviVo.Template.Classic;
+using NorviVo.Template.Classic.EventsHandlers;
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Threading;
+using UnityEngine;
+using UnityEngine.Events;
+using UnityEngine.StandIn;
+using Xunit;
+
+namespace Tests.Game
+{
+    [Collection("Unity")]
+    public class GameRuleTests
+    {
+        static int H(string s) => Animator.StringToHash(s);
+
+        /// <summary>A fresh stand-in, with the settings these rules read.</summary>
+        static void Settings()
+        {
+            PlayerLoop.Reset();
+            EngineSettings.m_instance = null;
+            var container = new EngineSettingsContainer();
+            container.fields["Events Handler"] = typeof(DefaultEventsHandler);
+            container.fields["Languages"] = new List<string> { "English", "French", "Chinese" };
+            string dir = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Resources", "NorviVo");
+            Directory.CreateDirectory(dir);
+            DataManager.SaveBinaryData(Path.Combine(dir, "Settings.bytes"), container);
+        }
+
+        [Theory]
+        [InlineData(typeof(DefaultEventsHandler), "FlowAnimation", "AddSystemMessage", Queue.Mode.Time, 0f)]
+        [InlineData(typeof(DefaultEventsHandler), "ChangeBackground", "AddPlayerMessage", Queue.Mode.Input, 0f)]
+        [InlineData(typeof(NoWaitingAfterChangeBackgroundHandler), "ChangeBackground", "AddSystemMessage", Queue.Mode.Input, 0f)]
+        [InlineData(typeof(DefaultEventsHandler), "AfterChangeBackground", "AddSystemMessage", Queue.Mode.Time, 0.7f)]
+        [InlineData(typeof(NoWaitingAfterChangeBackgroundHandler), "AfterChangeBackground", "AddSystemMessage", Queue.Mode.Time, 0f)]
+        [InlineData(typeof(NoWaitingAfterChangeBackgroundHandler), "PlayKinematic", "ShowButtons", Queue.Mode.Time, 0.7f)]
+        [InlineData(typeof(DefaultEventsHandler), "AddSystemMessage", "AddPicture", Queue.Mode.Input, 0f)]
+        [InlineData(typeof(DefaultEventsHandler), "AddSystemMessage PlaySound ChangeMusic", "AddSystemMessage", Queue.Mode.Input, 0f)]
+        [InlineData(typeof(DefaultEventsHandler), "AddPlayerMessage", "ChangeBackground", Queue.Mode.Time, 0.7f)]
+        [InlineData(typeof(DefaultEventsHandler), "None", "AddPlayerMessage", Queue.Mode.Time, 0f)]
+        [InlineData(typeof(DefaultEventsHandler), "AddSystemMessage", "AddPlayerMessage", Queue.Mode.Time, 0.7f)]
+        [InlineData(typeof(DefaultEventsHandler), "AddPicture", "ShowButtons", Queue.Mode.Input, 0f)]
+        [InlineData(typeof(NoWaitingAfterChangeBackgroundHandler), "None", "ShowButtons", Queue.Mode.Time, 0.7f)]
+        [InlineData(typeof(DefaultEventsHandler), "None", "LaunchEnding", Queue.Mode.Input, 0f)]
+        [InlineData(typeof(NoWaitingAfterChangeBackgroundHandler), "None", "FlowAnimation", Queue.Mode.Input, 0f)]
+        [InlineData(typeof(DefaultEventsHandler), "None", "ChangeMusic", Queue.Mode.Time, 0f)]
+        public void HandlersPaceByLastAndNextEvent(Type type, string last, string next, Queue.Mode mode, float value)
+        {
+            var handler = (EventsHandler)Activator.CreateInstance(type);
+            foreach (string hash in last.Split(' '))
+                handler.lastEventHash = H(hash);
+
+            float delay;
+            Assert.Equal(mode, handler.GetMode(new Queue.QueueObject(H(next), new object[0]), out delay));
+            Assert.Equal(value, delay);
+        }
+
+        [Fact]
+        public void QueuePlaysByTimeOrInputAndAtOnceInRecovery()
+        {
+            Settings();
+            new GameObject("Background");
+            new GameObject("Character");
+            var queue = new GameObject("Queue").AddComponent<Queue>();
+            var inputs = new List<bool>();
+            queue.WaitForInput += inputs.Add;
+            int endings = 0;
+            var ending = new UnityEvent();
+            ending.AddListener(() => endings++);
+            var feedback = new GameObject("Feedback");
+            feedback.SetActive(false);
+            PlayerLoop.Frame();
+
+            // Long after the last event, the first one plays on the next frame.
+            queue.Add(H("None"));
+            PlayerLoop.Frame();
+            Assert.Equal(string.Empty, queue.ToString());
+
+            queue.Add(H("LaunchEnding"), ending);
+            for (int i = 0; i < 120; i++) PlayerLoop.Frame();
+            Assert.Equal(0, endings);
+            queue.PressInput();
+            Assert.Equal(1, endings);
+            Assert.Equal(new[] { true, false }, inputs);
+
+            // After a Wait, the next event waits 0.7 s, and a tap does not skip it.
+            queue.Add(H("Wait"));
+            PlayerLoop.Frame();
+            queue.Add(H("ShowFeedback"), feedback);
+            for (int i = 0; i < 40; i++) PlayerLoop.Frame();
+            queue.PressInput();
+            Assert.False(feedback.activeSelf);
+            for (int i = 0; i < 4; i++) PlayerLoop.Frame();
+            Assert.True(feedback.activeSelf);
+
+            queue.OnStartRecovery();
+            queue.Add(H("LaunchEnding"), ending);
+            Assert.Equal(2, endings);
+            Assert.Equal(string.Empty, queue.ToString());
+        }
+
+        static string Persistent()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "norvivo-" + Guid.NewGuid().ToString("N"));
+            Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", dir);
+            return dir;
+        }
+
+        static GameData LoadSave()
+        {
+            GameData data = null;
+            new OfflineDataManager().Load(d => data = d);
+            return data;
+        }
+
+        [Fact]
+        public void OfflineSaveKeepsPathPlayerAndNames()
+        {
+            Settings();
+            Persistent();
+            PlayerSettings.instance.Add("Player", 1);
+            Assert.Equal(1, LoadSave().player);
+
+            var manager = new OfflineDataManager(0, "story");
+            PlayerSettings.instance.Add("Name1", "Ann");
+            var errors = new List<string>();
+            manager.Save(3, errors.Add);
+            manager.Save(5, errors.Add);
+
+            Assert.Equal(new string[] { null, null }, errors);
+            Assert.Equal(new[] { 3, 5 }, manager.GetPath());
+            GameData saved = LoadSave();
+            Assert.Equal(new List<int> { 3, 5 }, saved.path);
+            // The save file's player wins over the Player setting.
+            Assert.Equal(0, saved.player);
+            Assert.Equal("story", saved.file);
+            Assert.Equal("Ann", saved.additionalFields["Name1"]);
+        }
+
+        [Fact]
+        public void CheckpointsCopyTheSaveAndDeleteClearsIt()
+        {
+            Settings();
+            string dir = Persistent();
+            var manager = new OfflineDataManager(0, "story");
+            manager.CreateCheckpoint("Early");
+            Assert.False(File.Exists(Path.Combine(dir, "Early.bytes")));
+
+            manager.Save(3, e => { });
+            manager.CreateCheckpoint("Checkpoint");
+            manager.Save(7, e => { });
+            manager.LoadCheckpoint("Checkpoint");
+            Assert.Equal(new[] { 3, 7 }, manager.GetPath());
+            Assert.Equal(new List<int> { 3 }, LoadSave().path);
+
+            manager.RemoveLast();
+            manager.RemoveLast();
+            manager.RemoveLast();
+            Assert.True(manager.IsEmpty());
+            manager.Save(4, e => { });
+            manager.DeleteSave();
+            Assert.True(manager.IsEmpty());
+            Assert.False(File.Exists(Path.Combine(dir, "save.bytes")));
+        }
+
+        [Theory]
+        [InlineData("en-US", 0)]
+        [InlineData("fr-FR", 1)]
+        [InlineData("zh-CN", 2)]
+        [InlineData("zh-TW", 2)]
+        [InlineData("de-DE", -1)]
+        public void LanguageStartsFromTheSystemLanguage(string culture, int index)
+        {
+            CultureInfo previous = Thread.CurrentThread.CurrentUICulture;
+            Thread.CurrentThread.CurrentUICulture = new CultureInfo(culture);
+            try
+            {
+                Settings();
+                Assert.Equal(index, Language.instance.index);
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentUICulture = previous;
+            }
+        }
+
+        [Fact]
+        public void LanguageChangesOnlyToAnotherKnownLanguage()
+        {
+            Settings();
+            Language language = Language.instance;
+            language.SetLanguage(0);
+            var changes = new List<int>();
+            language.OnChange += changes.Add;
+
+            language.SetLanguage("French");
+            language.SetLanguage(1);
+            language.SetLanguage("Klingon");
+            language.SetLanguage(2);
+
+            Assert.Equal(new[] { 1, 2 }, changes);
+            Assert.Equal("Chinese", language.lang);
+            Assert.Equal(3, language.count);
+            Assert.Equal(string.Empty, language.GetLanguageNameAt(3));
+            Assert.Equal(string.Empty, language.GetLanguageNameAt(-1));
+        }
+    }
+}
