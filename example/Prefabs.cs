@@ -43,7 +43,7 @@ static class Prefabs
         var flow = Build.Edge(Build.Node("Flow", content.transform, typeof(MobileFlow), typeof(CanvasGroup)), 0f, 0f);
         var hide = flow.AddComponent<CanvasFade>();
         hide.target = 0f;
-        Build.Edge(Build.Node("Feedbacks", content.transform, typeof(FeedbacksContainer)), 0f, 0f);
+        Build.Edge(Build.Node("Feedbacks", content.transform, typeof(FeedbacksContainer)), 0f, 60f);
         Build.Edge(Build.Node("Buttons", content.transform, typeof(MobileButtons)), 0f, 0f);
         background.hideEvent = scroll.AddComponent<OnOffEvent>();
         background.hideEvent.onOff.AddListener(hide.Play);

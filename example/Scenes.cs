@@ -16,7 +16,7 @@ static class Scenes
     /// </summary>
     public static void Menu()
     {
-        new GameObject("Main Camera", typeof(Camera)).tag = "MainCamera";
+        new GameObject("Main Camera", typeof(Camera));
         new GameObject("FX Audio Source", typeof(AudioSource));
         var canvas = Build.Node("Canvas", null, typeof(Canvas));
         var t = canvas.transform;
@@ -62,6 +62,7 @@ static class Scenes
         }
         Button("Back", side.transform, "Back", () => menu.PlaySound("Cancel"), () => { side.SetActive(false); main.SetActive(true); });
         side.SetActive(false);
+        OnlineMenu.Build(t);
 
         var popup = Build.Node("Old Save", t);
         Build.Label("Text", popup.transform, "Old save");
@@ -85,7 +86,7 @@ static class Scenes
     /// </summary>
     public static void Game()
     {
-        new GameObject("Main Camera", typeof(Camera)).tag = "MainCamera";
+        new GameObject("Main Camera", typeof(Camera));
         new GameObject("Queue", typeof(Queue));
         new GameObject("Game", typeof(GameLoader));
         var creator = new GameObject("Messages Creator").AddComponent<MessagesCreator>();

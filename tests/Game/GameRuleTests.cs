@@ -106,7 +106,9 @@ namespace Tests.Game
 
         static string Persistent()
         {
-            string dir = Path.Combine(Path.GetTempPath(), "norvivo-" + Guid.NewGuid().ToString("N"));
+            string dir = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "persistent");
+            if (Directory.Exists(dir))
+                Directory.Delete(dir, true);
             Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", dir);
             return dir;
         }

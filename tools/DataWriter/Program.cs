@@ -57,19 +57,19 @@ static class DataWriter
             margin = 10, tapToHide = true, inputRequiredFeedback = "Prefabs/InputRequired",
             feedbacks = new[] { "Prefabs/Checkpoint", "Prefabs/WaitingValidation", "Prefabs/OtherPlayerTurn" }
         };
-        fields["Flow Data"] = new MobileFlowData { animation = typeof(Helper.Animation.AnimationPop), duration = 0.3f, serializableCurve = curve, style = "BottomToTop" };
+        fields["Flow Data"] = new MobileFlowData { animation = typeof(Helper.Animation.AnimationMove), duration = 0.3f, serializableCurve = curve, style = "BottomToTop" };
         fields["Buttons Data"] = new MobileButtonsData
         {
             animation = typeof(NorviVo.Template.Classic.Animation.SlideUp), duration = 0.3f, serializableCurve = curve,
             templatePath = "Prefabs/Button", buttonsNumber = 4, topPadding = 8, bottomPadding = 8, betweenButtons = 6
         };
-        var slide = new BackgroundSlideData { duration = 0.5f, curve = curve };
+        var fade = new BackgroundAnimationData { duration = 0.5f, curve = curve };
         fields["Background Data"] = new BackgroundData
         {
-            start = "Backgrounds/Night", animation = typeof(NorviVo.Template.Classic.BackgroundAnimations.Slide), data = slide,
+            start = "Backgrounds/Night", animation = typeof(BackgroundAnimation), data = fade,
             nameObj = "Prefabs/BackgroundName", fadeDuration = 0.5f, fadeCurve = curve
         };
-        fields["Character Data"] = new BackgroundItemData { start = string.Empty, animation = typeof(NorviVo.Template.Classic.BackgroundAnimations.Slide), data = slide };
+        fields["Character Data"] = new BackgroundItemData { start = string.Empty, animation = typeof(BackgroundAnimation), data = fade };
         fields["Kinematics Loader Data"] = new KinematicsLoaderData { padding = 10, prefab = "Prefabs/KinematicText", fadeDuration = 0.5f };
         fields["Music Manager Data"] = new MusicManagerData { crossFadeDuration = 1f };
         return settings;
