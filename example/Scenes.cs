@@ -68,6 +68,7 @@ static class Scenes
         Build.Label("Text", popup.transform, "Old save");
         Button("OK", popup.transform, "OK", () => popup.SetActive(false));
         popup.SetActive(false);
+        News.Build(t);
         var remove = new GameObject("Save Check").AddComponent<RemoveCorruptSave>();
         remove.popup = popup;
         remove.oldVPFileName = "Prologue";
