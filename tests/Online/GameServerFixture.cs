@@ -1,0 +1,126 @@
+using System;
+using System.Collections.Specialized;
+using System.Diagnostics;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading;
+using Newtonsoft.Json.Linq;
+using NorviVo.Adjustable;
+using NorviVo.Engine;
+using NorviVo.Network;
+using UnityEngine;
+using UnityEngine.StandIn;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Tests.Online
+{
+    /// <summary>The stand-in game server on a free loopback port, started for a test class and stopped after it.</summary>
+    public sealed class GameServerFixture : IDisposable
+    {
+        private readonly Process m_server;
+
+        public readonly string url;
+
+        public GameServerFixture()
+        {
+            var probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            url = "http://127.0.0.1:" + port + "/";
+            var listening = new ManualResetEventSlim();
+            m_server = new Process { StartInfo = new ProcessStartInfo("mono", "GameServer.exe " + port)
+                { UseShellExecute = false, RedirectStandardOutput = true, WorkingDirectory = AppDomain.CurrentDomain.BaseDirectory } };
+            m_server.OutputDataReceived += (s, e) => { if (e.Data != null && e.Data.StartsWith("GameServer listening")) listening.Set(); };
+            m_server.Start();
+            m_server.BeginOutputReadLine();
+            Assert.True(listening.Wait(30000), "the game server did not start");
+        }
+
+        /// <summary>A form post, as the partner's device sends it.</summary>
+        public JObject Post(string endpoint, params string[] fields)
+        {
+            var form = new NameValueCollection();
+            for (int i = 0; i < fields.Length; i += 2)
+                form.Add(fields[i], fields[i + 1]);
+            using (var client = new WebClient())
+                return JObject.Parse(Encoding.UTF8.GetString(client.UploadValues(url + endpoint, form)));
+        }
+
+        /// <summary>A new account, password "secret"; gives its token.</summary>
+        public string Account(string name)
+        {
+            return (string)Post("create", "username", name, "email", name + "@example.com", "password", "secret")["token"];
+        }
+
+        public void Dispose()
+        {
+            m_server.Kill();
+            m_server.WaitForExit();
+        }
+    }
+
+    static class Online
+    {
+        /// <summary>A fresh stand-in with the game's resources, the settings' "Server" pointing at url.</summary>
+        public static void Reset(string url)
+        {
+            PlayerLoop.Reset();
+            EngineSettings.m_instance = null;
+            string from = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "GameResources");
+            foreach (string file in Directory.GetFiles(from, "*", SearchOption.AllDirectories))
+            {
+                string to = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Resources", file.Substring(from.Length + 1));
+                Directory.CreateDirectory(Path.GetDirectoryName(to));
+                File.Copy(file, to, true);
+            }
+            EngineSettings.instance.fields["Server"] = url;
+        }
+
+        public static string Name() => "p" + Guid.NewGuid().ToString("N").Substring(0, 10);
+
+        public static void Until(Func<bool> done)
+        {
+            for (int i = 0; i < 20000 && !done(); i++)
+            {
+                if (PlayerLoop.Busy)
+                    Thread.Sleep(1);
+                PlayerLoop.Frame();
+            }
+            Assert.True(done());
+        }
+
+        public static InputField Field(string text)
+        {
+            var field = new GameObject("Field").AddComponent<InputField>();
+            field.text = text;
+            return field;
+        }
+
+        /// <summary>A new account, signed in by the client; gives its name.</summary>
+        public static string Connect()
+        {
+            string me = Name();
+            bool done = false;
+            AsynchronousNetwork.instance.Create(me, me + "@example.com", "secret", (e, r) => done = true);
+            Until(() => done && AsynchronousNetwork.instance.connected);
+            return me;
+        }
+
+        /// <summary>The online start, as the menu holds it, on the given side under the name "Ann".</summary>
+        public static StartOnlineGame Start(int side)
+        {
+            ((GameLoaderData)EngineSettings.instance.fields["Loader Data"]).player = side;
+            var start = new GameObject("Start").AddComponent<StartOnlineGame>();
+            start.sceneName = "OTC2";
+            start.officerName = Field("Ann");
+            start.finder = new GameObject("Find").AddComponent<FindRandomPartner>();
+            start.checker = new GameObject("Check").AddComponent<CheckInvitation>();
+            start.checker.onResponse.AddListener(start.Play);
+            return start;
+        }
+    }
+}
