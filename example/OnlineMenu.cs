@@ -20,6 +20,7 @@ static class OnlineMenu
     public static void Build(Transform canvas)
     {
         PlayerLoop.RegisterPrefab("Prefabs/Invitation", Invitation);
+        PlayerLoop.RegisterPrefab("Prefabs/Friend", Friend);
         var online = Ui.Node("Online", canvas);
         GameObject tabs = null;
         Ui.Button("Open", online.transform, "Online", () => tabs.SetActive(true));
@@ -79,6 +80,10 @@ static class OnlineMenu
         return t.gameObject;
     }
 
+    /// <summary>
+    /// Search and add; the requests (sent and received) are listed to confirm the chosen one, the
+    /// friends each with a remove button.
+    /// </summary>
     static GameObject Friends(Transform t)
     {
         var name = Field(t, "Friend's name");
@@ -89,7 +94,29 @@ static class OnlineMenu
         Hint(t, "Player found", name, search.onFound);
         Hint(t, "No such player", name, search.onNotFound);
         Action<AddFriend>(t, "Add friend").friendToAdd = name;
+
+        Ui.Label("Requests", t, "Friend requests");
+        var requests = List(t, null, "username");
+        var waiting = Action<GetWaitingFriends>(t, "List requests");
+        waiting.onResponse.AddListener(requests.GetComponent<FillList>().Fill);
+        var confirm = Action<ConfirmFriendship>(t, "Confirm");
+        confirm.list = requests;
+        Ui.Label("Friends", t, "Friends");
+        var friends = List(t, Resources.Load<GameObject>("Prefabs/Friend").GetComponent<Item>(), "username");
+        var confirmed = Action<GetConfirmedFriends>(t, "List friends");
+        confirmed.onResponse.AddListener(friends.GetComponent<FillList>().Fill);
+        confirm.onResponse.AddListener(o => { waiting.Execute(); confirmed.Execute(); });
         return t.gameObject;
+    }
+
+    static GameObject Friend()
+    {
+        var item = Ui.Node("Friend", null, typeof(Item));
+        item.GetComponent<Item>().text = Ui.Add<Text>("Text", item.transform);
+        var remove = Action<RemoveFriend>(item.transform, "Remove friend");
+        remove.friend = item.GetComponent<Item>();
+        remove.onResponse.AddListener(o => Object.Destroy(item));
+        return item;
     }
 
     /// <summary>
@@ -216,7 +243,7 @@ static class OnlineMenu
         return hint;
     }
 
-    static List List(Transform parent, Item template)
+    static List List(Transform parent, Item template, string value = "id")
     {
         var list = Ui.Node("List", parent).AddComponent<List>();
         if (template == null)
@@ -226,7 +253,9 @@ static class OnlineMenu
             template.gameObject.SetActive(false);
         }
         list.template = template;
-        list.gameObject.AddComponent<FillList>().list = list;
+        var fill = list.gameObject.AddComponent<FillList>();
+        fill.list = list;
+        fill.value = value;
         return list;
     }
 }

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Specialized;
 using System.Diagnostics;
-using System.IO;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
@@ -65,18 +64,10 @@ namespace Tests.Online
 
     static class Online
     {
-        /// <summary>A fresh stand-in with the game's resources, the settings' "Server" pointing at url.</summary>
+        /// <summary>A fresh stand-in with the game's resources and scenes, the settings' "Server" pointing at url.</summary>
         public static void Reset(string url)
         {
-            PlayerLoop.Reset();
-            EngineSettings.m_instance = null;
-            string from = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "GameResources");
-            foreach (string file in Directory.GetFiles(from, "*", SearchOption.AllDirectories))
-            {
-                string to = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Resources", file.Substring(from.Length + 1));
-                Directory.CreateDirectory(Path.GetDirectoryName(to));
-                File.Copy(file, to, true);
-            }
+            Host.Reset();
             EngineSettings.instance.fields["Server"] = url;
         }
 

@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using Helper.UI;
 using NorviVo.Network;
 using NorviVo.Template.Classic;
@@ -9,6 +8,7 @@ using Newtonsoft.Json.Linq;
 using UnityEngine;
 using UnityEngine.StandIn;
 using Xunit;
+using static Tests.Host;
 using static Tests.Online.Online;
 
 namespace Tests.Online
@@ -25,9 +25,6 @@ namespace Tests.Online
         {
             m_server = server;
             Reset(server.url);
-            Assembly player = Assembly.Load("Player");
-            PlayerLoop.RegisterScene("OTC2", (Action)Delegate.CreateDelegate(typeof(Action), player.GetType("Scenes").GetMethod("Game")));
-            player.GetType("Prefabs").GetMethod("Register").Invoke(null, null);
             File.Delete(m_save);
         }
 
@@ -39,13 +36,6 @@ namespace Tests.Online
         private JObject Partner(string endpoint, params string[] fields)
         {
             return m_server.Post(endpoint, new[] { "token", m_partner }.Concat(fields).ToArray());
-        }
-
-        private static void Click(string label)
-        {
-            string line = ConsoleHost.Screen().Split('\n').First(l => l.StartsWith("[") && l.Contains("] " + label));
-            ConsoleHost.Command(line.Substring(1, line.IndexOf(']') - 1));
-            ConsoleHost.Settle();
         }
 
         /// <summary>Taps on while the story waits for a tap; gives the screen then.</summary>

@@ -70,6 +70,16 @@ namespace Tests.Online
             return list;
         }
 
+        /// <summary>The list filled with the action's reply, items standing for a username; gives its labels.</summary>
+        private static IEnumerable<string> Fill(List list, NetworkAction action)
+        {
+            var fill = list.gameObject.AddComponent<FillList>();
+            fill.list = list;
+            fill.value = "username";
+            fill.Fill(Run(action));
+            return list.GetComponentsInChildren<Item>().Select(i => i.value.label);
+        }
+
         /// <summary>The game scene loaded again, online; gives the game's room.</summary>
         private string Started()
         {
@@ -150,15 +160,19 @@ namespace Tests.Online
             Assert.Equal(HardCodedMessages.GetMessage("Added friend"), Shown());
 
             Assert.Equal("true", Call<Dictionary<string, string>>(c => Net.HasFriendshipRequests(c))["result"]);
+            // As the menu lists them: the requests (carol's, the chosen one, then the one sent), then
+            // the friends, each item with its remove action.
             var confirm = Action<ConfirmFriendship>();
-            confirm.list = List(null, carol);
+            confirm.list = List(null);
+            Assert.Equal(new[] { carol, bob }, Fill(confirm.list, Action<GetWaitingFriends>()));
             Run(confirm);
-            Assert.Equal(new[] { carol }, Call<ConfirmedFriends>(c => Net.GetConfirmedFriends(c)).usernames);
+            var template = new GameObject("Friend").AddComponent<Item>();
+            template.gameObject.AddComponent<RemoveFriend>().friend = template;
+            var friends = List(template);
+            Assert.Equal(new[] { carol }, Fill(friends, Action<GetConfirmedFriends>()));
             var waiting = Call<WaitingFriends>(c => Net.GetWaitingFriends(c)).friends.Single();
             Assert.True(waiting.username == bob && waiting.sender);
-            var remove = Action<RemoveFriend>();
-            remove.friend = confirm.list.GetComponentInChildren<Item>();
-            Run(remove);
+            Run(friends.GetComponentInChildren<RemoveFriend>());
             Assert.Equal(new[] { bob }, Call<Friends>(c => Net.GetFriends(c)).friends.Select(f => f.username));
         }
 

@@ -1,8 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Reflection;
-using System.Text.RegularExpressions;
 using Helper.Utilities;
 using NorviVo.Engine;
 using NorviVo.Template.Classic;
@@ -10,6 +8,7 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.StandIn;
 using Xunit;
+using static Tests.Host;
 
 namespace Tests.Play
 {
@@ -18,8 +17,6 @@ namespace Tests.Play
     public class PlayTests
     {
         const string Tap = "Tap to continue";
-        static readonly string s_bin = AppDomain.CurrentDomain.BaseDirectory;
-        static readonly Assembly s_player = Assembly.Load("Player");
         static string s_persistent;
 
         static string Save => Path.Combine(Application.persistentDataPath, "save.bytes");
@@ -29,23 +26,11 @@ namespace Tests.Play
         /// and a new save folder holding only the given save.</summary>
         static void Start(string scene, GameData save = null)
         {
-            PlayerLoop.Reset();
-            EngineSettings.m_instance = null;
-            string from = Path.Combine(s_bin, "GameResources");
-            foreach (string file in Directory.GetFiles(from, "*", SearchOption.AllDirectories))
-            {
-                string to = Path.Combine(s_bin, "Resources", file.Substring(from.Length + 1));
-                Directory.CreateDirectory(Path.GetDirectoryName(to));
-                File.Copy(file, to, true);
-            }
+            Reset();
             if (Directory.Exists(s_persistent))
                 Directory.Delete(s_persistent, true);
             s_persistent = Path.Combine(Path.GetTempPath(), "play-" + Guid.NewGuid().ToString("N"));
             Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", s_persistent);
-            Type scenes = s_player.GetType("Scenes");
-            PlayerLoop.RegisterScene("Menu", (Action)Delegate.CreateDelegate(typeof(Action), scenes.GetMethod("Menu")));
-            PlayerLoop.RegisterScene("OTC2", (Action)Delegate.CreateDelegate(typeof(Action), scenes.GetMethod("Game")));
-            s_player.GetType("Prefabs").GetMethod("Register").Invoke(null, null);
             Language.instance.SetLanguage("English");
             // No news service: the menu's news fetch fails at once.
             BrideNix.AbstractService.SERVER_URL = "http://127.0.0.1:9";
@@ -53,23 +38,6 @@ namespace Tests.Play
                 DataManager.SaveBinaryData(Save, save);
             SceneManager.LoadScene(scene);
             ConsoleHost.Settle();
-        }
-
-        static Match Control(string label) => Regex.Match(Screen, @"^\[(\d+)\] " + Regex.Escape(label), RegexOptions.Multiline);
-        static bool Has(string control) => Control(control).Success;
-
-        static string Number(string control)
-        {
-            Assert.True(Has(control), control + " is not shown in:\n" + Screen);
-            return Control(control).Groups[1].Value;
-        }
-
-        /// <summary>Clicks the control with that label and lets the game run; gives the screen.</summary>
-        static string Click(string control)
-        {
-            ConsoleHost.Command(Number(control));
-            ConsoleHost.Settle();
-            return Screen;
         }
 
         /// <summary>Taps on until the control (or, not a control, the text) shows.</summary>

@@ -7,9 +7,9 @@ using UnityEngine;
 namespace NorviVo.Network
 {
     /// <summary>
-    /// Shows the entries of a reply's array (invitations, rooms) in a list: each item gets the
-    /// entry's label and value fields, and its network actions get the entry's fields, such as an
-    /// invitation's id.
+    /// Shows the entries of a reply's array (invitations, rooms, friends) in a list: each item gets
+    /// the entry's label and value fields (a string entry stands for both), and its network actions
+    /// get the entry's fields, such as an invitation's id.
     /// </summary>
     public class FillList : MonoBehaviour
     {
@@ -35,6 +35,11 @@ namespace NorviVo.Network
                 foreach (object entry in (Array)array.GetValue(reply))
                 {
                     Dictionary<string, string> fields = new Dictionary<string, string>();
+
+                    if (entry is string)
+                    {
+                        fields[label] = fields[value] = (string)entry;
+                    }
 
                     foreach (FieldInfo field in entry.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance))
                     {

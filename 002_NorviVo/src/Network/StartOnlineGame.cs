@@ -23,6 +23,12 @@ namespace NorviVo.Network
 
         #endregion
 
+        private void Awake()
+        {
+            // Back on the menu, the next game is offline until an online start.
+            PlayerSettings.instance.Add("Online", false);
+        }
+
         #region Actions
 
         /// <summary>
