@@ -23,6 +23,9 @@ namespace Tests.Online
 
         public readonly string url;
 
+        /// <summary>The server's line for each request, as it prints them.</summary>
+        public readonly System.Collections.Generic.List<string> log = new System.Collections.Generic.List<string>();
+
         public GameServerFixture()
         {
             var probe = new TcpListener(IPAddress.Loopback, 0);
@@ -33,7 +36,7 @@ namespace Tests.Online
             var listening = new ManualResetEventSlim();
             m_server = new Process { StartInfo = new ProcessStartInfo("mono", "GameServer.exe " + port)
                 { UseShellExecute = false, RedirectStandardOutput = true, WorkingDirectory = AppDomain.CurrentDomain.BaseDirectory } };
-            m_server.OutputDataReceived += (s, e) => { if (e.Data != null && e.Data.StartsWith("GameServer listening")) listening.Set(); };
+            m_server.OutputDataReceived += (s, e) => { if (e.Data != null && e.Data.StartsWith("GameServer listening")) listening.Set(); else if (e.Data != null) lock (log) log.Add(e.Data); };
             m_server.Start();
             m_server.BeginOutputReadLine();
             Assert.True(listening.Wait(30000), "the game server did not start");

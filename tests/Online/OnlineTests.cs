@@ -243,6 +243,32 @@ namespace Tests.Online
         }
 
         [Fact]
+        public void RoomIsLoadedAndAFailedSaveIsReportedOnceAfterItsRetries()
+        {
+            Connect();
+            string bobToken = m_server.Account(Name());
+            m_server.Post("find-random-partner", "token", bobToken, "name", "Bo", "player", "0");
+            Start(1).FindPartner();
+            string room = Started();
+            var data = new OnlineDataManager();
+            bool loaded = false;
+            data.Load(d => loaded = true);
+            Until(() => loaded);
+            Assert.Equal("1 Bo Ann 0", string.Join(" ", data.data.player, data.data.additionalFields["Name1"], data.data.additionalFields["Name2"], data.GetPath().Length));
+
+            m_server.Post("delete-room", "token", bobToken, "id", room);
+            var errors = new List<string>();
+            Func<int> updates = () => { lock (m_server.log) return m_server.log.Count(line => line.StartsWith("POST /update-room")); };
+            int before = updates();
+            data.Save(3, errors.Add);
+            Until(() => errors.Count > 0);
+            for (int i = 0; i < 100; i++)
+                PlayerLoop.Frame();
+            Assert.Equal(new[] { "Room closed" }, errors);
+            Until(() => updates() - before == 5);
+        }
+
+        [Fact]
         public void O8_DevicesAccountInfoAndMatches()
         {
             string me = Connect(), bob = me + "b";
