@@ -47,15 +47,8 @@ public abstract class AnimationBase : MonoBehaviour
         enabled = false;
     }
 
-    /// <summary>
-    /// Runs at the first play. A curve without keys would hold progress at 0, so linear is taken.
-    /// </summary>
     protected virtual void Start()
     {
-        if (curve == null || curve.length == 0)
-        {
-            curve = AnimationCurve.Linear(0.0F, 0.0F, 1.0F, 1.0F);
-        }
     }
 
     public void Initialize(float duration, AnimationCurve curve)

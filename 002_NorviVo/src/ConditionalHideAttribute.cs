@@ -6,7 +6,7 @@ using UnityEngine;
 /// (a true bool, an assigned object), or only while it is not when inverse. Otherwise it is
 /// greyed out, or hidden when hideInInspector.
 /// </summary>
-[AttributeUsage(AttributeTargets.Field | AttributeTargets.Property | AttributeTargets.Class | AttributeTargets.Struct, Inherited = true)]
+[AttributeUsage(AttributeTargets.Field)]
 public class ConditionalHideAttribute : PropertyAttribute
 {
     public string conditionalSourceField;

@@ -96,7 +96,6 @@ namespace UnityEngine.StandIn
             if (control is InputField field)
             {
                 s_focused = field;
-                field.isFocused = true;
                 if (rest == null) return;
                 field.text = rest;
                 EndEdit();
@@ -115,7 +114,6 @@ namespace UnityEngine.StandIn
         {
             var field = s_focused;
             s_focused = null;
-            field.isFocused = false;
             if (field) field.onEndEdit.Invoke(field.text);
         }
 

@@ -83,7 +83,6 @@ namespace UnityEngine
     public struct Keyframe
     {
         public float time, value, inTangent, outTangent;
-        public Keyframe(float time, float value) : this(time, value, 0, 0) { }
         public Keyframe(float time, float value, float inTangent, float outTangent)
         {
             this.time = time; this.value = value; this.inTangent = inTangent; this.outTangent = outTangent;
@@ -120,10 +119,7 @@ namespace UnityEngine
         }
     }
 
-    public enum RuntimePlatform
-    {
-        OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13, LinuxEditor = 16
-    }
+    public enum RuntimePlatform { IPhonePlayer = 8, LinuxPlayer = 13 }
 
     public enum SystemLanguage
     {
@@ -192,12 +188,7 @@ namespace UnityEngine
         public HeaderAttribute(string header) { this.header = header; }
     }
 
-    public sealed class SpaceAttribute : PropertyAttribute
-    {
-        public readonly float height;
-        public SpaceAttribute() { height = 8; }
-        public SpaceAttribute(float height) { this.height = height; }
-    }
+    public sealed class SpaceAttribute : PropertyAttribute { }
 
     public sealed class RangeAttribute : PropertyAttribute
     {
@@ -208,11 +199,8 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
     public sealed class RequireComponent : Attribute
     {
-        public Type m_Type0, m_Type1, m_Type2;
+        public Type m_Type0;
         public RequireComponent(Type requiredComponent) { m_Type0 = requiredComponent; }
-        public RequireComponent(Type requiredComponent, Type requiredComponent2) : this(requiredComponent) { m_Type1 = requiredComponent2; }
-        public RequireComponent(Type requiredComponent, Type requiredComponent2, Type requiredComponent3)
-            : this(requiredComponent, requiredComponent2) { m_Type2 = requiredComponent3; }
     }
 }
 

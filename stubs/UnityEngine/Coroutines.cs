@@ -26,7 +26,8 @@ namespace UnityEngine
 
     public class AsyncOperation : YieldInstruction
     {
-        public virtual bool isDone { get; internal set; }
+        internal HttpCall m_call;
+        public bool isDone { get { return m_call == null || m_call.done; } }
     }
 
     public sealed class Coroutine : YieldInstruction

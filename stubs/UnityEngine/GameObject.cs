@@ -25,7 +25,6 @@ namespace UnityEngine
         }
 
         public Transform transform { get { return (Transform)m_components[0]; } }
-        public GameObject gameObject { get { return this; } }
         public bool activeSelf { get { return m_active; } }
         public bool activeInHierarchy { get { return !m_asset && !m_destroyed && ActiveChain; } }
         internal bool ActiveChain { get { return m_active && (transform.parent == null || transform.parent.gameObject.ActiveChain); } }
@@ -53,8 +52,7 @@ namespace UnityEngine
         public Component AddComponent(Type type)
         {
             foreach (RequireComponent r in type.GetCustomAttributes(typeof(RequireComponent), true))
-                foreach (var req in new[] { r.m_Type0, r.m_Type1, r.m_Type2 })
-                    if (req != null && GetComponent(req) == null) AddComponent(req);
+                if (GetComponent(r.m_Type0) == null) AddComponent(r.m_Type0);
             if (type == typeof(RectTransform) && !(transform is RectTransform))
             {
                 var rt = new RectTransform();
@@ -74,37 +72,25 @@ namespace UnityEngine
         public Component GetComponent(Type type) { return m_components.FirstOrDefault(c => type.IsInstanceOfType(c) && !c.m_destroyed); }
         public T[] GetComponents<T>() { return GetComponents(typeof(T)).Cast<T>().ToArray(); }
         public Component[] GetComponents(Type type) { return m_components.Where(c => type.IsInstanceOfType(c) && !c.m_destroyed).ToArray(); }
-        public T GetComponentInChildren<T>(bool includeInactive = false) { return (T)(object)GetComponentInChildren(typeof(T), includeInactive); }
-        public Component GetComponentInChildren(Type type, bool includeInactive = false)
-        {
-            return GetComponentsInChildren(type, includeInactive).FirstOrDefault();
-        }
+        public T GetComponentInChildren<T>(bool includeInactive = false) { return GetComponentsInChildren<T>(includeInactive).FirstOrDefault(); }
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return GetComponentsInChildren(typeof(T), includeInactive).Cast<T>().ToArray(); }
         public Component[] GetComponentsInChildren(Type type, bool includeInactive = false)
         {
             return transform.Descendants().Where(t => includeInactive || t.gameObject.ActiveChain)
                 .SelectMany(t => t.gameObject.GetComponents(type)).ToArray();
         }
-        public T GetComponentInParent<T>() { return (T)(object)GetComponentInParent(typeof(T)); }
-        public Component GetComponentInParent(Type type)
+        public T GetComponentInParent<T>()
         {
             for (var t = transform; t != null; t = t.parent)
             {
-                var c = t.gameObject.ActiveChain ? t.gameObject.GetComponent(type) : null;
-                if (c != null) return c;
+                var c = t.gameObject.ActiveChain ? t.gameObject.GetComponent(typeof(T)) : null;
+                if (c != null) return (T)(object)c;
             }
-            return null;
+            return default(T);
         }
 
         public static GameObject Find(string name)
         {
-            if (name.Contains("/"))
-            {
-                var parts = name.Trim('/').Split(new[] { '/' }, 2);
-                var root = PlayerLoop.s_roots.FirstOrDefault(g => g.name == parts[0] && g.activeInHierarchy);
-                var t = root == null ? null : root.transform.Find(parts[1]);
-                return t != null && t.gameObject.activeInHierarchy ? t.gameObject : null;
-            }
             return PlayerLoop.AllObjects().FirstOrDefault(g => g.name == name && g.activeInHierarchy);
         }
 
@@ -141,7 +127,6 @@ namespace UnityEngine
         public override string name { get { return m_gameObject.name; } set { m_gameObject.name = value; } }
 
         public T GetComponent<T>() { return m_gameObject.GetComponent<T>(); }
-        public Component GetComponent(Type type) { return m_gameObject.GetComponent(type); }
         public T[] GetComponents<T>() { return m_gameObject.GetComponents<T>(); }
         public T GetComponentInChildren<T>(bool includeInactive = false) { return m_gameObject.GetComponentInChildren<T>(includeInactive); }
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return m_gameObject.GetComponentsInChildren<T>(includeInactive); }
@@ -198,6 +183,5 @@ namespace UnityEngine
             return PlayerLoop.Start(this, (System.Collections.IEnumerator)m.Invoke(this, null), methodName);
         }
         public void StopCoroutine(string methodName) { PlayerLoop.StopCoroutines(this, methodName); }
-        public void StopCoroutine(Coroutine routine) { if (routine != null) routine.m_done = true; }
     }
 }

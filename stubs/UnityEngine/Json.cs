@@ -16,24 +16,9 @@ namespace UnityEngine
             ObjectCreationHandling = ObjectCreationHandling.Replace,
         };
 
-        public static string ToJson(object obj) { return ToJson(obj, false); }
-        public static string ToJson(object obj, bool prettyPrint)
-        {
-            if (obj == null) return "";
-            return JsonConvert.SerializeObject(obj, prettyPrint ? Formatting.Indented : Formatting.None, s_settings);
-        }
+        public static string ToJson(object obj) { return obj == null ? "" : JsonConvert.SerializeObject(obj, s_settings); }
 
-        public static T FromJson<T>(string json) { return (T)FromJson(json, typeof(T)); }
-        public static object FromJson(string json, Type type)
-        {
-            if (string.IsNullOrEmpty(json)) return null;
-            return JsonConvert.DeserializeObject(json, type, s_settings);
-        }
-
-        public static void FromJsonOverwrite(string json, object objectToOverwrite)
-        {
-            JsonConvert.PopulateObject(json, objectToOverwrite, s_settings);
-        }
+        public static T FromJson<T>(string json) { return string.IsNullOrEmpty(json) ? default(T) : JsonConvert.DeserializeObject<T>(json, s_settings); }
 
         /// <summary>As Unity: public or [SerializeField] instance fields of a type Unity serializes; no properties.</summary>
         sealed class UnityFields : DefaultContractResolver

@@ -28,17 +28,12 @@ namespace UnityEngine
         public static bool operator !=(Object a, Object b) { return !(a == b); }
         public static implicit operator bool(Object o) { return Alive(o); }
 
-        public static Object Instantiate(Object original) { return Instantiate(original, null); }
-        public static Object Instantiate(Object original, Transform parent)
+        public static Object Instantiate(Object original)
         {
             if (original == null) throw new ArgumentException("The Object you want to instantiate is null.");
-            var go = original as GameObject ?? ((Component)original).gameObject;
-            var copy = PlayerLoop.Copy(go, parent);
-            if (original is GameObject) return copy;
-            return copy.m_components[go.m_components.IndexOf((Component)original)];
+            return PlayerLoop.Copy((GameObject)original);
         }
         public static T Instantiate<T>(T original) where T : Object { return (T)Instantiate((Object)original); }
-        public static T Instantiate<T>(T original, Transform parent) where T : Object { return (T)Instantiate((Object)original, parent); }
 
         public static void Destroy(Object obj) { if (obj != null) PlayerLoop.s_toDestroy.Add(obj); }
         public static void DestroyImmediate(Object obj)
@@ -55,9 +50,8 @@ namespace UnityEngine
         }
 
         public static T FindObjectOfType<T>() where T : class { return (T)(object)FindObjectOfType(typeof(T)); }
-        public static T[] FindObjectsOfType<T>() where T : class { return FindObjectsOfType(typeof(T)).Cast<T>().ToArray(); }
+        public static T[] FindObjectsOfType<T>() where T : class { return Find(typeof(T)).Cast<T>().ToArray(); }
         public static Object FindObjectOfType(Type type) { return Find(type).FirstOrDefault(); }
-        public static Object[] FindObjectsOfType(Type type) { return Find(type).ToArray(); }
         static IEnumerable<Object> Find(Type type)
         {
             foreach (var go in PlayerLoop.AllObjects())

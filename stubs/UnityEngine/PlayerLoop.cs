@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using System.Runtime.Serialization;
-using System.Threading;
 
 namespace UnityEngine.StandIn
 {
@@ -20,7 +19,6 @@ namespace UnityEngine.StandIn
         static readonly Dictionary<string, MethodInfo> s_methods = new Dictionary<string, MethodInfo>();
         internal static int s_assetDepth, s_loadDepth;
         internal static string s_pendingScene, s_activeScene = "";
-        static int s_requests;
 
         /// <summary>Raised by <see cref="Reset"/> so that other parts of the stand-in clear their state.</summary>
         internal static event Action Resetting;
@@ -29,22 +27,16 @@ namespace UnityEngine.StandIn
         public static void RegisterPrefab(string resourcePath, Func<GameObject> build) { s_builders[resourcePath] = build; s_prefabs.Remove(resourcePath); }
 
         /// <summary>Every live object, roots in order, each followed by its children.</summary>
-        public static IEnumerable<GameObject> AllObjects()
+        internal static IEnumerable<GameObject> AllObjects()
         {
             return s_roots.ToArray().SelectMany(r => r.transform.Descendants()).Select(t => t.gameObject).Where(g => !g.m_destroyed);
-        }
-
-        /// <summary>A web request was sent (true) or answered (false).</summary>
-        internal static void Request(bool started)
-        {
-            if (started) Interlocked.Increment(ref s_requests); else Interlocked.Decrement(ref s_requests);
         }
 
         public static bool Busy
         {
             get
             {
-                return Volatile.Read(ref s_requests) > 0 || s_pendingScene != null || s_coroutines.Any(c => !c.m_done && c.m_owner
+                return HttpCall.inFlight || s_pendingScene != null || s_coroutines.Any(c => !c.m_done && c.m_owner
                     && c.m_owner.gameObject.activeInHierarchy && (c.m_wait is WaitForSeconds || c.m_wait is CustomYieldInstruction || c.m_wait is AsyncOperation));
             }
         }
@@ -58,9 +50,9 @@ namespace UnityEngine.StandIn
                 b.m_started = true;
                 if (Send(b, "Start") is IEnumerator routine) Start((MonoBehaviour)b, routine, null);
             }
-            foreach (var b in Behaviours()) if (b.m_started && b.m_onEnabled && !b.m_destroyed) Send(b, "Update");
+            SendAll("Update");
             RunCoroutines(false);
-            foreach (var b in Behaviours()) if (b.m_started && b.m_onEnabled && !b.m_destroyed) Send(b, "LateUpdate");
+            SendAll("LateUpdate");
             RunCoroutines(true);
             while (s_toDestroy.Count > 0)
             {
@@ -84,6 +76,7 @@ namespace UnityEngine.StandIn
         }
 
         static List<Behaviour> Behaviours() { return AllObjects().SelectMany(g => g.m_components.OfType<Behaviour>()).ToList(); }
+        static void SendAll(string message) { foreach (var b in Behaviours()) if (b.m_started && b.m_onEnabled && !b.m_destroyed) Send(b, message); }
 
         static void LoadScene()
         {
@@ -123,7 +116,7 @@ namespace UnityEngine.StandIn
             return s_prefabs[path] = prefab;
         }
 
-        internal static GameObject Copy(GameObject original, Transform parent)
+        internal static GameObject Copy(GameObject original)
         {
             GameObject copy = null;
             Load(() =>
@@ -136,7 +129,6 @@ namespace UnityEngine.StandIn
                     foreach (var pair in map) if (!(pair.Key is GameObject || pair.Key is Transform)) CopyFields(pair.Key, pair.Value, pair.Key.GetType(), map, 0);
                 }
                 copy.name = original.name + "(Clone)";
-                if (parent != null) copy.transform.SetParent(parent, false);
             });
             return copy;
         }
@@ -261,7 +253,6 @@ namespace UnityEngine.StandIn
             switch (c.m_wait)
             {
                 case WaitForSeconds _: return Time.time >= c.m_until - 1e-4f;
-                case Coroutine other: return other.m_done;
                 case CustomYieldInstruction custom: return !custom.keepWaiting;
                 case AsyncOperation op: return op.isDone;
                 default: return true;

@@ -12,8 +12,7 @@ namespace UnityEngine
         readonly byte[] m_bytes;
         public TextAsset(byte[] bytes) { m_bytes = bytes; }
         public byte[] bytes { get { return m_bytes; } }
-        public string text { get { return new UTF8Encoding(false).GetString(m_bytes).TrimStart('\uFEFF'); } }
-        public override string ToString() { return text; }
+        public string text { get { return Encoding.UTF8.GetString(m_bytes).TrimStart('\uFEFF'); } }
     }
 
     public class Texture2D : Object
@@ -23,7 +22,7 @@ namespace UnityEngine
         public int height { get; private set; }
 
         /// <summary>Takes the size from a PNG header; false when the data is no PNG.</summary>
-        public bool LoadImage(byte[] data)
+        internal bool LoadImage(byte[] data)
         {
             if (data == null || data.Length < 24 || data[1] != 'P' || data[2] != 'N' || data[3] != 'G') return false;
             width = BigEndian(data, 16);
@@ -37,11 +36,10 @@ namespace UnityEngine
     {
         public Texture2D texture { get; private set; }
         public Rect rect { get; private set; }
-        public Vector2 pivot { get; private set; }
 
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
         {
-            return new Sprite { texture = texture, rect = rect, pivot = pivot, name = texture.name };
+            return new Sprite { texture = texture, rect = rect, name = texture.name };
         }
     }
 
@@ -75,7 +73,7 @@ namespace UnityEngine
         public static Object Load(string path) { return Load(path, typeof(Object)); }
         public static T Load<T>(string path) where T : Object { return Load(path, typeof(T)) as T; }
 
-        public static Object Load(string path, Type type)
+        static Object Load(string path, Type type)
         {
             if (type.IsAssignableFrom(typeof(GameObject)))
             {
@@ -108,6 +106,6 @@ namespace UnityEngine
             return Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2(0.5f, 0.5f));
         }
 
-        public static AsyncOperation UnloadUnusedAssets() { return new AsyncOperation { isDone = true }; }
+        public static AsyncOperation UnloadUnusedAssets() { return new AsyncOperation(); }
     }
 }

@@ -11,7 +11,7 @@ namespace UnityEngine
         internal Vector3 m_localPosition;
         Vector3 m_localScale = Vector3.one;
 
-        public Transform parent { get { return m_parent; } set { SetParent(value); } }
+        public Transform parent { get { return m_parent; } }
         public Transform root { get { return m_parent == null ? this : m_parent.root; } }
         public int childCount { get { return m_children.Count; } }
         public Transform GetChild(int index) { return m_children[index]; }

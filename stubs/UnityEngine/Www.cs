@@ -17,49 +17,44 @@ namespace UnityEngine
         public void AddField(string fieldName, string value) { m_fields.Add(new KeyValuePair<string, string>(fieldName, value ?? "")); }
         public void AddField(string fieldName, int i) { AddField(fieldName, i.ToString()); }
 
-        public Dictionary<string, string> headers
-        {
-            get { return new Dictionary<string, string> { { "Content-Type", "application/x-www-form-urlencoded" } }; }
-        }
-
-        public byte[] data
+        internal byte[] data
         {
             get { return Encoding.UTF8.GetBytes(string.Join("&", m_fields.Select(f => Uri.EscapeDataString(f.Key) + "=" + Uri.EscapeDataString(f.Value)))); }
         }
     }
 
-    public sealed class WWW : CustomYieldInstruction, IDisposable
+    public sealed class WWW : CustomYieldInstruction
     {
+        readonly string m_url;
         readonly HttpCall m_call;
 
-        public WWW(string url) { this.url = url; m_call = new HttpCall("GET", url, null, null, null); }
-        public WWW(string url, WWWForm form) { this.url = url; m_call = new HttpCall("POST", url, form.data, form.headers, null); }
+        public WWW(string url) { m_url = url; m_call = new HttpCall("GET", url, null, null); }
+        public WWW(string url, WWWForm form)
+        {
+            m_url = url;
+            m_call = new HttpCall("POST", url, form.data, new Dictionary<string, string> { { "Content-Type", "application/x-www-form-urlencoded" } });
+        }
 
-        public string url { get; private set; }
-        public bool isDone { get { return m_call.done; } }
-        public override bool keepWaiting { get { return !isDone; } }
-        public string error { get { return isDone ? m_call.error : null; } }
-        public byte[] bytes { get { return isDone ? m_call.response : new byte[0]; } }
-        public string text { get { return new UTF8Encoding(false).GetString(bytes).TrimStart('\uFEFF'); } }
+        public override bool keepWaiting { get { return !m_call.done; } }
+        public string error { get { return m_call.done ? m_call.error : null; } }
+        public string text { get { return m_call.done ? m_call.text : ""; } }
 
         /// <summary>A new texture from the downloaded image, named after the URL's file.</summary>
         public Texture2D texture
         {
             get
             {
-                var t = new Texture2D(2, 2) { name = Path.GetFileNameWithoutExtension(new Uri(url).AbsolutePath) };
-                t.LoadImage(bytes);
+                var t = new Texture2D(2, 2) { name = Path.GetFileNameWithoutExtension(new Uri(m_url).AbsolutePath) };
+                if (m_call.done) t.LoadImage(m_call.response);
                 return t;
             }
         }
-
-        public void Dispose() { }
     }
 }
 
 namespace UnityEngine.StandIn
 {
-    /// <summary>One HTTP exchange on a background thread, counted by PlayerLoop.Busy until it is answered.</summary>
+    /// <summary>One HTTP exchange on a background thread, counted as in flight (PlayerLoop.Busy) until it is answered.</summary>
     internal sealed class HttpCall
     {
         static int s_inFlight;
@@ -70,15 +65,15 @@ namespace UnityEngine.StandIn
 
         internal bool done { get { return m_done; } }
         internal static bool inFlight { get { return Volatile.Read(ref s_inFlight) > 0; } }
+        internal string text { get { return Encoding.UTF8.GetString(response).TrimStart('\uFEFF'); } }
 
-        internal HttpCall(string method, string url, byte[] body, Dictionary<string, string> headers, Action<HttpCall> answered)
+        internal HttpCall(string method, string url, byte[] body, Dictionary<string, string> headers)
         {
-            PlayerLoop.Request(true);
             Interlocked.Increment(ref s_inFlight);
-            ThreadPool.QueueUserWorkItem(_ => Run(method, url, body, headers, answered));
+            ThreadPool.QueueUserWorkItem(_ => Run(method, url, body, headers));
         }
 
-        void Run(string method, string url, byte[] body, Dictionary<string, string> headers, Action<HttpCall> answered)
+        void Run(string method, string url, byte[] body, Dictionary<string, string> headers)
         {
             try
             {
@@ -112,10 +107,8 @@ namespace UnityEngine.StandIn
             }
             finally
             {
-                if (answered != null) answered(this);
                 m_done = true;
                 Interlocked.Decrement(ref s_inFlight);
-                PlayerLoop.Request(false);
             }
         }
     }

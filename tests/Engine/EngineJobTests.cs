@@ -1,4 +1,3 @@
-using Helper.Utilities;
 using NorviVo.Engine;
 using System;
 using System.Xml;
@@ -11,8 +10,6 @@ namespace Tests.Engine
     [Collection("Unity")]
     public class EngineJobTests
     {
-        static int H(string s) => Animator.StringToHash(s);
-
         [Theory]
         [InlineData("Protobuf")]
         [InlineData("NETBinary")]
@@ -105,7 +102,7 @@ namespace Tests.Engine
 
             Assert.Equal("K", word.key);
             Assert.Equal("###", word.GetValue());
-            word.SetTraduction(1);
+            word.SetTraduction(9);
             Assert.Equal("d", word.GetValue());
         }
 

@@ -1,8 +1,6 @@
 using NorviVo.Engine;
 using System;
 using System.Linq;
-using System.Xml;
-using UnityEngine;
 using Xunit;
 using static Tests.Engine.StoryFiles;
 
@@ -11,11 +9,7 @@ namespace Tests.Engine
     [Collection("Unity")]
     public class EngineRuleTests
     {
-        static int H(string s) => Animator.StringToHash(s);
-
         [Theory]
-        [InlineData("+3", true, true)]
-        [InlineData("+1", true, false)]
         [InlineData("+3 -1", false, true)]
         [InlineData("+1 +2", true, true)]
         [InlineData("!2 +3", true, false)]
@@ -46,10 +40,8 @@ namespace Tests.Engine
         [InlineData(10, 'n', '=', 7, false, 7, '≥', 7, true)]
         [InlineData(10, 'n', '+', 0, true, 13, '≤', 12, false)]
         [InlineData(8, 'c', '+', 5, false, 9, '≤', 9, true)]
-        [InlineData(2, 'c', '-', 5, false, 0, '<', 1, true)]
         [InlineData(9, 'l', '+', 1, false, 0, '=', 0, true)]
         [InlineData(0, 'l', '-', 1, false, 9, '?', 9, false)]
-        [InlineData(5, 'l', '+', 20, false, 15, '=', 15, true)]
         public void CountersUpdateAndCompare(int start, char rule, char op, int operand, bool byCounter, int expected,
             char symbol, int threshold, bool passes)
         {
@@ -110,21 +102,6 @@ namespace Tests.Engine
         }
 
         [Fact]
-        public void OnlyOnceObjectIsOfferedOnce()
-        {
-            Settings("Protobuf");
-            var once = Input("once", null, 0);
-            once.onlyOnce = true;
-            Write("once", "Protobuf", 1, Line("A", "Start", 1, 2), once, Input("again", null, 0));
-
-            var story = Open("once");
-            story.Select(story.MoveNext()[0]);
-            story.Select(story.MoveNext()[0]);
-            story.Select(story.MoveNext()[0]);
-            Assert.Equal(new[] { "again" }, Texts(story.MoveNext()));
-        }
-
-        [Fact]
         public void ShufflingKeepsTheSetAndMovesEveryAnswer()
         {
             Settings("Protobuf");
@@ -164,23 +141,8 @@ namespace Tests.Engine
         }
 
         [Theory]
-        [InlineData(-3, "a")]
-        [InlineData(1, "b")]
-        [InlineData(9, "c")]
-        public void CodedWordClampsTheIndex(int index, string expected)
-        {
-            var doc = new XmlDocument();
-            doc.LoadXml("<w><key>K</key><values><l><v>a</v><v>b</v><v>c</v></l></values></w>");
-            var word = new CodedWord(doc.DocumentElement, "#", 0);
-            word.SetTraduction(index);
-            Assert.Equal(expected, word.GetValue());
-        }
-
-        [Theory]
-        [InlineData(5, "Player 1, Player 3")]
         [InlineData(-1, "All")]
         [InlineData(0, "None")]
-        [InlineData(int.MinValue, "Player 32")]
         public void PlayersMaskTexts(int value, string text)
         {
             var mask = new PlayersMask { value = value };

@@ -40,7 +40,10 @@ namespace Tests.Engine
     {
         static readonly string s_root = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Resources", "NorviVo");
 
-        public static void Settings(string mode, bool reset = true)
+        public static int H(string s) => Animator.StringToHash(s);
+
+        /// <summary>The settings file, its serialization mode then any more fields as name, value pairs.</summary>
+        public static void Settings(string mode, bool reset = true, params object[] fields)
         {
             if (reset)
             {
@@ -50,6 +53,8 @@ namespace Tests.Engine
             }
             var container = new EngineSettingsContainer();
             container.fields["Serialization Mode"] = mode;
+            for (int i = 0; i < fields.Length; i += 2)
+                container.fields[(string)fields[i]] = fields[i + 1];
             Directory.CreateDirectory(s_root);
             DataManager.SaveBinaryData(Path.Combine(s_root, "Settings.bytes"), container);
         }

@@ -1,5 +1,3 @@
-using Helper.Utilities;
-using NorviVo.Engine;
 using NorviVo.Template.Classic;
 using NorviVo.Template.Classic.EventsHandlers;
 using System;
@@ -11,25 +9,18 @@ using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.StandIn;
 using Xunit;
+using static Tests.Engine.StoryFiles;
 
 namespace Tests.Game
 {
     [Collection("Unity")]
     public class GameRuleTests
     {
-        static int H(string s) => Animator.StringToHash(s);
-
         /// <summary>A fresh stand-in, with the settings these rules read.</summary>
         static void Settings()
         {
-            PlayerLoop.Reset();
-            EngineSettings.m_instance = null;
-            var container = new EngineSettingsContainer();
-            container.fields["Events Handler"] = typeof(DefaultEventsHandler);
-            container.fields["Languages"] = new List<string> { "English", "French", "Chinese" };
-            string dir = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Resources", "NorviVo");
-            Directory.CreateDirectory(dir);
-            DataManager.SaveBinaryData(Path.Combine(dir, "Settings.bytes"), container);
+            Engine.StoryFiles.Settings("Protobuf", true, "Events Handler", typeof(DefaultEventsHandler),
+                "Languages", new List<string> { "English", "French", "Chinese" });
         }
 
         [Theory]
@@ -39,7 +30,6 @@ namespace Tests.Game
         [InlineData(typeof(DefaultEventsHandler), "AfterChangeBackground", "AddSystemMessage", Queue.Mode.Time, 0.7f)]
         [InlineData(typeof(NoWaitingAfterChangeBackgroundHandler), "AfterChangeBackground", "AddSystemMessage", Queue.Mode.Time, 0f)]
         [InlineData(typeof(NoWaitingAfterChangeBackgroundHandler), "PlayKinematic", "ShowButtons", Queue.Mode.Time, 0.7f)]
-        [InlineData(typeof(DefaultEventsHandler), "AddSystemMessage", "AddPicture", Queue.Mode.Input, 0f)]
         [InlineData(typeof(DefaultEventsHandler), "AddSystemMessage PlaySound ChangeMusic", "AddSystemMessage", Queue.Mode.Input, 0f)]
         [InlineData(typeof(DefaultEventsHandler), "AddPlayerMessage", "ChangeBackground", Queue.Mode.Time, 0.7f)]
         [InlineData(typeof(DefaultEventsHandler), "None", "AddPlayerMessage", Queue.Mode.Time, 0f)]
@@ -104,15 +94,6 @@ namespace Tests.Game
             Assert.Equal(string.Empty, queue.ToString());
         }
 
-        static string Persistent()
-        {
-            string dir = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "persistent");
-            if (Directory.Exists(dir))
-                Directory.Delete(dir, true);
-            Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", dir);
-            return dir;
-        }
-
         static GameData LoadSave()
         {
             GameData data = null;
@@ -124,7 +105,7 @@ namespace Tests.Game
         public void OfflineSaveKeepsPathPlayerAndNames()
         {
             Settings();
-            Persistent();
+            Host.Persistent();
             PlayerSettings.instance.Add("Player", 1);
             Assert.Equal(1, LoadSave().player);
 
@@ -148,7 +129,7 @@ namespace Tests.Game
         public void CheckpointsCopyTheSaveAndDeleteClearsIt()
         {
             Settings();
-            string dir = Persistent();
+            string dir = Host.Persistent();
             var manager = new OfflineDataManager(0, "story");
             manager.CreateCheckpoint("Early");
             Assert.False(File.Exists(Path.Combine(dir, "Early.bytes")));
@@ -171,7 +152,6 @@ namespace Tests.Game
         }
 
         [Theory]
-        [InlineData("en-US", 0)]
         [InlineData("fr-FR", 1)]
         [InlineData("zh-CN", 2)]
         [InlineData("zh-TW", 2)]

@@ -3,8 +3,6 @@ using System.Collections.Concurrent;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using BrideNix;
 using UnityEngine;
 using UnityEngine.SocialPlatforms;
@@ -30,13 +28,10 @@ namespace Tests.News
         {
             PlayerLoop.Reset();
             Directory.CreateDirectory(m_dir);
-            File.Delete(Path.Combine(Application.persistentDataPath, SydatiaNewsConfig.fileName));
+            Host.Persistent();
             SydatiaNewsConfig.firstTimeOnTheScene = true;
             AppConfig.displayPopupAtFirstLaunch = true;
-            var probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            m_port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
+            m_port = Host.FreePort();
             AbstractService.SERVER_URL = "http://127.0.0.1:" + m_port;
             Console.SetOut(m_log);
             Console.SetError(m_log);
@@ -128,12 +123,7 @@ namespace Tests.News
             var file = Path.Combine(m_dir, "news.json");
             File.WriteAllText(file, news.Replace('\'', '"'));
             File.WriteAllBytes(Path.Combine(m_dir, "n1.png"), Convert.FromBase64String(Png));
-            var exe = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "NewsServer.exe");
-            var start = new ProcessStartInfo("mono", $"\"{exe}\" {m_port} \"{file}\" \"{m_dir}\"") { UseShellExecute = false, RedirectStandardOutput = true };
-            m_server = new Process { StartInfo = start };
-            m_server.OutputDataReceived += (s, e) => { if (e.Data != null) m_lines.Add(e.Data); };
-            m_server.Start();
-            m_server.BeginOutputReadLine();
+            m_server = Host.Server("NewsServer.exe", $"{m_port} \"{file}\" \"{m_dir}\"", m_lines.Add);
             Assert.StartsWith("NewsServer listening", Next());
         }
 

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Specialized;
 using System.Diagnostics;
 using System.Net;
-using System.Net.Sockets;
 using System.Text;
 using System.Threading;
 using Newtonsoft.Json.Linq;
@@ -28,17 +27,14 @@ namespace Tests.Online
 
         public GameServerFixture()
         {
-            var probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
+            int port = Host.FreePort();
             url = "http://127.0.0.1:" + port + "/";
             var listening = new ManualResetEventSlim();
-            m_server = new Process { StartInfo = new ProcessStartInfo("mono", "GameServer.exe " + port)
-                { UseShellExecute = false, RedirectStandardOutput = true, WorkingDirectory = AppDomain.CurrentDomain.BaseDirectory } };
-            m_server.OutputDataReceived += (s, e) => { if (e.Data != null && e.Data.StartsWith("GameServer listening")) listening.Set(); else if (e.Data != null) lock (log) log.Add(e.Data); };
-            m_server.Start();
-            m_server.BeginOutputReadLine();
+            m_server = Host.Server("GameServer.exe", port.ToString(), line =>
+            {
+                if (line.StartsWith("GameServer listening")) listening.Set();
+                else lock (log) log.Add(line);
+            });
             Assert.True(listening.Wait(30000), "the game server did not start");
         }
 
@@ -76,9 +72,11 @@ namespace Tests.Online
 
         public static string Name() => "p" + Guid.NewGuid().ToString("N").Substring(0, 10);
 
+        /// <summary>Runs frames until done, for at most 20 s.</summary>
         public static void Until(Func<bool> done)
         {
-            for (int i = 0; i < 20000 && !done(); i++)
+            var watch = Stopwatch.StartNew();
+            while (!done() && watch.ElapsedMilliseconds < 20000)
             {
                 if (PlayerLoop.Busy)
                     Thread.Sleep(1);

@@ -5,7 +5,6 @@ using Helper.UI;
 using NorviVo.Network;
 using NorviVo.Template.Classic;
 using Newtonsoft.Json.Linq;
-using UnityEngine;
 using UnityEngine.StandIn;
 using Xunit;
 using static Tests.Host;
@@ -15,35 +14,20 @@ namespace Tests.Online
 {
     /// <summary>O6 and O7 on the example's game scene, through the console host; the partner's device plays through raw posts.</summary>
     [Collection("Unity")]
-    public class OnlineGameTests : IClassFixture<GameServerFixture>, IDisposable
+    public class OnlineGameTests : IClassFixture<GameServerFixture>
     {
         private readonly GameServerFixture m_server;
-        private readonly string m_save = Path.Combine(Application.persistentDataPath, "save.bytes");
         private string m_partner, m_room;
 
         public OnlineGameTests(GameServerFixture server)
         {
             m_server = server;
             Reset(server.url);
-            File.Delete(m_save);
-        }
-
-        public void Dispose()
-        {
-            File.Delete(m_save);
         }
 
         private JObject Partner(string endpoint, params string[] fields)
         {
             return m_server.Post(endpoint, new[] { "token", m_partner }.Concat(fields).ToArray());
-        }
-
-        /// <summary>Taps on while the story waits for a tap; gives the screen then.</summary>
-        private static string Tap()
-        {
-            for (int i = 0; i < 20 && ConsoleHost.Screen().Contains(HardCodedMessages.GetMessage("Tap")); i++)
-                Click(HardCodedMessages.GetMessage("Tap"));
-            return ConsoleHost.Screen();
         }
 
         /// <summary>
@@ -59,10 +43,11 @@ namespace Tests.Online
             ConsoleHost.Settle();
             m_room = AsynchronousNetwork.instance.roomID;
             Assert.Contains("Bo and Ann wait for the last boat.", ConsoleHost.Screen());
-            Assert.Contains(HardCodedMessages.GetMessage("Other turn"), Tap());
+            TapUntil(HardCodedMessages.GetMessage("Other turn"), false);
             Partner("update-room", "room", m_room, "request", "1", "punchline", "1");
             ConsoleHost.Settle();
-            Assert.Contains("Let's climb to the lighthouse.", Tap());
+            TapUntil("Look, stairs up to the lamp!");
+            Assert.Contains("Let's climb to the lighthouse.", ConsoleHost.Screen());
             Click("Look, stairs up to the lamp!");
             Assert.Equal("1-5", (string)Partner("get-room-data", "id", m_room)["history"]);
         }
@@ -73,7 +58,7 @@ namespace Tests.Online
             PlayFirstTurns();
             Partner("update-room", "room", m_room, "request", "3", "punchline", "8");
             ConsoleHost.Settle();
-            Assert.Contains("Let's climb to the lamp.", Tap());
+            TapUntil("Let's climb to the lamp.", false);
             Assert.Contains("Light the lamp!", ConsoleHost.Screen());
         }
 
@@ -86,11 +71,11 @@ namespace Tests.Online
             Assert.Contains(HardCodedMessages.GetMessage("PartnerQuit"), ConsoleHost.Screen());
             Click("OK");
 
-            Assert.True(File.Exists(m_save));
+            Assert.True(File.Exists(Save));
             Assert.Equal(false, PlayerSettings.instance.Get("Online"));
             Assert.Equal(0, (int)m_server.Post("get-rooms-number", "token", AsynchronousNetwork.instance.token)["result"]);
             // Offline, the bot answers for the partner: the higher priority of 7 and 8.
-            Assert.Contains("Let's climb to the lamp.", Tap());
+            TapUntil("Let's climb to the lamp.", false);
         }
     }
 }

@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.Linq;
 using Helper.Utilities;
-using NorviVo.Engine;
 using NorviVo.Template.Classic;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -16,37 +15,16 @@ namespace Tests.Play
     [Collection("Unity")]
     public class PlayTests
     {
-        const string Tap = "Tap to continue";
-        static string s_persistent;
-
-        static string Save => Path.Combine(Application.persistentDataPath, "save.bytes");
         static string Screen => ConsoleHost.Screen();
 
-        /// <summary>Opens the scene on a fresh stand-in with the game's resources, scenes and prefabs, in English,
-        /// and a new save folder holding only the given save.</summary>
+        /// <summary>Opens the scene on a fresh stand-in holding only the given save.</summary>
         static void Start(string scene, GameData save = null)
         {
             Reset();
-            if (Directory.Exists(s_persistent))
-                Directory.Delete(s_persistent, true);
-            s_persistent = Path.Combine(Path.GetTempPath(), "play-" + Guid.NewGuid().ToString("N"));
-            Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", s_persistent);
-            Language.instance.SetLanguage("English");
-            // No news service: the menu's news fetch fails at once.
-            BrideNix.AbstractService.SERVER_URL = "http://127.0.0.1:9";
             if (save != null)
                 DataManager.SaveBinaryData(Save, save);
             SceneManager.LoadScene(scene);
             ConsoleHost.Settle();
-        }
-
-        /// <summary>Taps on until the control (or, not a control, the text) shows.</summary>
-        static void TapUntil(string shown, bool control = true)
-        {
-            Func<bool> done = () => control ? Has(shown) : Screen.Contains(shown);
-            for (int i = 0; i < 20 && !done(); i++)
-                Click(Tap);
-            Assert.True(done(), shown + " is not shown in:\n" + Screen);
         }
 
         /// <summary>Plays the choices in order, tapping on before each.</summary>

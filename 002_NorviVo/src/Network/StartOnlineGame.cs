@@ -51,7 +51,7 @@ namespace NorviVo.Network
 
         public void Play(object room)
         {
-            // AcceptInvitation and FindRandomPartner have already kept their room.
+            // A string is the room id; AcceptInvitation's reply is the room, which the client has kept.
             if (room is string)
             {
                 AsynchronousNetwork.instance.roomID = (string)room;

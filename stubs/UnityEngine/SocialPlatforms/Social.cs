@@ -14,11 +14,7 @@ namespace UnityEngine
 
         static Social() { PlayerLoop.Resetting += () => s_active = null; }
 
-        public static ISocialPlatform Active
-        {
-            get { return s_active ?? (s_active = new Local()); }
-            set { s_active = value; }
-        }
+        public static ISocialPlatform Active { get { return s_active ?? (s_active = new Local()); } }
 
         public static void ReportProgress(string achievementID, double progress, Action<bool> callback) { Active.ReportProgress(achievementID, progress, callback); }
         public static void LoadAchievements(Action<IAchievement[]> callback) { Active.LoadAchievements(callback); }
@@ -31,7 +27,6 @@ namespace UnityEngine.SocialPlatforms
     {
         string id { get; set; }
         double percentCompleted { get; set; }
-        bool completed { get; }
     }
 
     public interface ISocialPlatform
@@ -66,7 +61,6 @@ namespace UnityEngine.SocialPlatforms.Impl
     {
         public string id { get; set; }
         public double percentCompleted { get; set; }
-        public bool completed { get { return percentCompleted >= 100.0; } }
     }
 }
 

@@ -17,14 +17,11 @@ namespace UnityEngine.UI
     {
         public Color color = Color.white;
         public Material material;
-        public bool raycastTarget = true;
 
         public RectTransform rectTransform { get { return (RectTransform)transform; } }
     }
 
-    public abstract class MaskableGraphic : Graphic { }
-
-    public class Text : MaskableGraphic
+    public class Text : Graphic
     {
         public string text = "";
         public Font font;
@@ -71,7 +68,7 @@ namespace UnityEngine.UI
         }
     }
 
-    public class Image : MaskableGraphic
+    public class Image : Graphic
     {
         public Sprite sprite;
     }

@@ -17,7 +17,7 @@ namespace UnityEngine.UI
             {
                 foreach (var g in t.GetComponents<CanvasGroup>())
                 {
-                    if (g.enabled && (!g.interactable || !g.blocksRaycasts)) return false;
+                    if (g.enabled && !g.blocksRaycasts) return false;
                     if (g.enabled && g.ignoreParentGroups) return true;
                 }
             }
@@ -44,8 +44,6 @@ namespace UnityEngine.UI
         public SubmitEvent onEndEdit = new SubmitEvent();
         public OnChangeEvent onValueChanged = new OnChangeEvent();
 
-        public bool isFocused { get; internal set; }
-
         public string text
         {
             get { return m_text; }
@@ -69,11 +67,8 @@ namespace UnityEngine.UI
         public class OptionData
         {
             public string text;
-            public Sprite image;
 
-            public OptionData() { }
             public OptionData(string text) { this.text = text; }
-            public OptionData(string text, Sprite image) { this.text = text; this.image = image; }
         }
 
         [SerializeField] List<OptionData> m_options = new List<OptionData>();

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Reflection;
 using UnityEngine.Events;
-using NorviVo.Network;
 
 namespace Helper.UI
 {
@@ -21,13 +20,8 @@ namespace Helper.UI
         public ErrorEvent    onError    = new ErrorEvent();
         public ResponseEvent onResponse = new ResponseEvent();
 
-        /// <summary>
-        /// Makes the network client as the scene wakes, so that it has read its server before the
-        /// first request.
-        /// </summary>
         protected virtual void Awake()
         {
-            AsynchronousNetwork client = AsynchronousNetwork.instance;
         }
 
         /// <summary>
@@ -47,18 +41,11 @@ namespace Helper.UI
 
         /// <summary>
         /// Copies each entry of a string dictionary reply into the public string field of the same
-        /// name (an invitation's "id", for example); anything else is ignored.
+        /// name (an invitation's "id", for example).
         /// </summary>
         public virtual void SetFromJson(object json)
         {
-            Dictionary<string, string> data = json as Dictionary<string, string>;
-
-            if (data == null)
-            {
-                return;
-            }
-
-            foreach (KeyValuePair<string, string> entry in data)
+            foreach (KeyValuePair<string, string> entry in (Dictionary<string, string>)json)
             {
                 FieldInfo field = GetType().GetField(entry.Key);
 

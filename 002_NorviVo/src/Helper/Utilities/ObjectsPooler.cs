@@ -8,7 +8,7 @@ namespace Helper.Utilities
     /// </summary>
     public class ObjectsPooler : MonoBehaviour
     {
-        private static ObjectsPooler m_instance;
+        private static ObjectsPooler s_instance;
 
         private Dictionary<string, Stack<GameObject>> m_pools = new Dictionary<string, Stack<GameObject>>();
         private Dictionary<GameObject, string> m_names = new Dictionary<GameObject, string>();
@@ -20,12 +20,12 @@ namespace Helper.Utilities
         {
             get
             {
-                if (m_instance == null)
+                if (s_instance == null)
                 {
-                    m_instance = new GameObject("Objects Pooler").AddComponent<ObjectsPooler>();
+                    s_instance = new GameObject("Objects Pooler").AddComponent<ObjectsPooler>();
                 }
 
-                return m_instance;
+                return s_instance;
             }
         }
 

@@ -6,7 +6,7 @@ namespace Helper.Utilities
 {
     /// <summary>
     /// Message box: shows a text with OK, or OK and Cancel, and gives the answer to the caller.
-    /// A scene without one gets a plain one, built on first use.
+    /// A plain one is built on first use in each scene.
     /// </summary>
     public class Popup : MonoBehaviour
     {
@@ -18,22 +18,16 @@ namespace Helper.Utilities
 
         public GameObject panel;
         public Text text;
-        public Button ok;
-        public Button cancel;
 
         private static Popup s_instance;
 
+        private Button m_cancel;
         private Action<bool> m_callback;
 
         public static Popup instance
         {
             get
             {
-                if (s_instance == null)
-                {
-                    s_instance = FindObjectOfType<Popup>();
-                }
-
                 if (s_instance == null)
                 {
                     s_instance = new GameObject("Popup", typeof(RectTransform)).AddComponent<Popup>();
@@ -45,13 +39,11 @@ namespace Helper.Utilities
 
         private void Awake()
         {
-            if (panel == null)
-            {
-                Build();
-            }
-
-            ok.onClick.AddListener(() => Close(true));
-            cancel.onClick.AddListener(() => Close(false));
+            panel = Child("Panel", transform).gameObject;
+            text = Child("Text", panel.transform).gameObject.AddComponent<Text>();
+            NewButton("OK").onClick.AddListener(() => Close(true));
+            m_cancel = NewButton("Cancel");
+            m_cancel.onClick.AddListener(() => Close(false));
             panel.SetActive(false);
         }
 
@@ -67,7 +59,7 @@ namespace Helper.Utilities
         {
             this.text.text = text;
             m_callback = callback;
-            cancel.gameObject.SetActive(type == Type.OK_CANCEL);
+            m_cancel.gameObject.SetActive(type == Type.OK_CANCEL);
             panel.SetActive(true);
         }
 
@@ -83,14 +75,6 @@ namespace Helper.Utilities
             {
                 callback(result);
             }
-        }
-
-        private void Build()
-        {
-            panel = Child("Panel", transform).gameObject;
-            text = Child("Text", panel.transform).gameObject.AddComponent<Text>();
-            ok = NewButton("OK");
-            cancel = NewButton("Cancel");
         }
 
         private Button NewButton(string label)

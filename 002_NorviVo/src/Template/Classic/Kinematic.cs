@@ -19,8 +19,7 @@ namespace NorviVo.Template.Classic
         /// </summary>
         public void Play(string path, int lang)
         {
-            TextAsset captions = Resources.Load<TextAsset>(path + "_" + lang);
-            StartCoroutine(PlayCaptions(captions != null ? captions.text.Split('\n') : new string[0]));
+            StartCoroutine(PlayCaptions(Resources.Load<TextAsset>(path + "_" + lang).text.Split('\n')));
         }
 
         private IEnumerator PlayCaptions(string[] captions)
