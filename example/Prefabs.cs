@@ -44,7 +44,7 @@ static class Prefabs
         var hide = flow.AddComponent<CanvasFade>();
         hide.target = 0f;
         Build.Edge(Build.Node("Feedbacks", content.transform, typeof(FeedbacksContainer)), 0f, 60f);
-        Build.Edge(Build.Node("Buttons", content.transform, typeof(MobileButtons)), 0f, 0f);
+        Build.Edge(Build.Node("Buttons", content.transform, typeof(MobileButtons)), 0f, 400f);
         background.hideEvent = scroll.AddComponent<OnOffEvent>();
         background.hideEvent.onOff.AddListener(hide.Play);
         background.hideEvent.onOn.AddListener(hide.Rewind);

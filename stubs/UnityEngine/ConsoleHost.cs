@@ -139,7 +139,7 @@ namespace UnityEngine.StandIn
             var inside = new HashSet<GameObject>(controls.SelectMany(c => c.transform.Descendants()).Select(t => t.gameObject));
             foreach (var go in PlayerLoop.AllObjects())
             {
-                if (!go.activeInHierarchy || inside.Contains(go) || Alpha(go.transform) <= 0f) continue;
+                if (!go.activeInHierarchy || inside.Contains(go) || Alpha(go.transform) <= 0f || !OnScreen(go.transform)) continue;
                 foreach (var graphic in go.GetComponents<Graphic>())
                 {
                     if (!graphic.enabled || graphic.color.a <= 0f) continue;
@@ -159,7 +159,7 @@ namespace UnityEngine.StandIn
         {
             return PlayerLoop.AllObjects().Where(go => go.activeInHierarchy)
                 .SelectMany(go => go.GetComponents<Selectable>())
-                .Where(s => (s is Button || s is InputField || s is Dropdown) && s.enabled && s.IsInteractable() && Alpha(s.transform) > 0f)
+                .Where(s => (s is Button || s is InputField || s is Dropdown) && s.enabled && s.IsInteractable() && Alpha(s.transform) > 0f && OnScreen(s.transform))
                 .ToList();
         }
 
@@ -180,6 +180,17 @@ namespace UnityEngine.StandIn
             if (label.Length > 0) return label;
             var sprite = control.GetComponentsInChildren<Image>().Select(i => i.sprite).FirstOrDefault(s => s != null);
             return sprite != null ? "[image: " + sprite.name + "]" : control.name;
+        }
+
+        /// <summary>Whether a UI rect overlaps the screen: what lies outside it is not seen.</summary>
+        static bool OnScreen(Transform t)
+        {
+            var rt = t as RectTransform;
+            if (rt == null) return true;
+            Rect r = rt.rect;
+            Vector3 at = rt.position, scale = rt.lossyScale;
+            float x0 = at.x + r.x * scale.x, x1 = x0 + r.width * scale.x, y0 = at.y + r.y * scale.y, y1 = y0 + r.height * scale.y;
+            return Math.Max(x0, x1) > 0f && Math.Min(x0, x1) < UnityEngine.Screen.width && Math.Max(y0, y1) > 0f && Math.Min(y0, y1) < UnityEngine.Screen.height;
         }
 
         /// <summary>The alpha the CanvasGroups above give an object.</summary>

@@ -59,7 +59,7 @@ namespace Tests.Online
             Partner("update-room", "room", m_room, "request", "3", "punchline", "8");
             ConsoleHost.Settle();
             TapUntil("Let's climb to the lamp.", false);
-            Assert.Contains("Light the lamp!", ConsoleHost.Screen());
+            TapUntil("Light the lamp!");
         }
 
         [Fact]
