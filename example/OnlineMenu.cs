@@ -179,7 +179,14 @@ static class OnlineMenu
         search.SetActive(false);
 
         var list = List(t, null);
-        Action<GetRooms>(t, "List rooms").onResponse.AddListener(list.GetComponent<FillList>().Fill);
+        var rooms = Action<GetRooms>(t, "List rooms");
+        rooms.onResponse.AddListener(list.GetComponent<FillList>().Fill);
+        // The picked room is the one to close: its item hands its id to the client's roomID.
+        rooms.onResponse.AddListener(o =>
+        {
+            foreach (var item in list.GetComponentsInChildren<Item>())
+                item.GetComponent<Button>().onClick.AddListener(() => AsynchronousNetwork.instance.roomID = (string)item.value.value.GetValue());
+        });
         var close = Action<CloseSelectedRoom>(t, "Close room");
         var closed = Hint(t, "Room closed", null, null);
         close.onResponse.AddListener(o => closed.SetActive(true));

@@ -132,7 +132,7 @@ namespace GameServer
         }
 
         /// <summary>
-        /// Fields of a url-encoded or multipart form, plus those of the query string.
+        /// Fields of a url-encoded form.
         /// </summary>
         static Dictionary<string, string> ReadForm(HttpListenerRequest request)
         {
@@ -141,29 +141,7 @@ namespace GameServer
             using (StreamReader reader = new StreamReader(request.InputStream, Encoding.UTF8))
                 body = reader.ReadToEnd();
 
-            string type = request.ContentType ?? string.Empty;
-            int b = type.IndexOf("boundary=");
-            string urlEncoded = request.Url.Query.TrimStart('?');
-
-            if (b >= 0)
-            {
-                string boundary = "--" + type.Substring(b + 9).Split(';')[0].Trim('"');
-                foreach (string part in body.Split(new[] { boundary }, StringSplitOptions.None))
-                {
-                    int n = part.IndexOf("name=\""), h = part.IndexOf("\r\n\r\n");
-                    if (n < 0 || h < 0) continue;
-
-                    string value = part.Substring(h + 4);
-                    form[part.Substring(n + 6, part.IndexOf('"', n + 6) - n - 6)] =
-                        value.EndsWith("\r\n") ? value.Substring(0, value.Length - 2) : value;
-                }
-            }
-            else
-            {
-                urlEncoded += "&" + body;
-            }
-
-            foreach (string pair in urlEncoded.Split('&'))
+            foreach (string pair in body.Split('&'))
             {
                 string[] kv = pair.Split(new[] { '=' }, 2);
                 if (kv[0].Length > 0)

@@ -12,7 +12,7 @@ namespace NewsServer
 {
     public static class Program
     {
-        private static readonly string[] m_filters = { "appId", "lang", "platform" };
+        private static readonly string[] s_filters = { "appId", "lang", "platform" };
 
         public static void Main(string[] args)
         {
@@ -96,7 +96,7 @@ namespace NewsServer
         private static bool Matches(Dictionary<string, object> news, HttpListenerRequest request)
         {
             object value;
-            return news == null || m_filters.All(f => !news.TryGetValue(f, out value) || Convert.ToString(value) == request.QueryString[f]);
+            return news == null || s_filters.All(f => !news.TryGetValue(f, out value) || Convert.ToString(value) == request.QueryString[f]);
         }
     }
 }

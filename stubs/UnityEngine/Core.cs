@@ -1,6 +1,5 @@
 // Part of the stand-in for the Unity engine: Debug, Time, Random, Animator, AnimationCurve, Application, Screen, Camera, attributes.
 using System;
-using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Text;
@@ -53,8 +52,6 @@ namespace UnityEngine
             return s_state.s3;
         }
 
-        public static float value { get { return (Next() & 0x7FFFFF) / (float)0x7FFFFF; } }
-        public static float Range(float min, float max) { return min + (max - min) * value; }
         public static int Range(int min, int max)
         {
             if (min == max) return min;
@@ -66,8 +63,6 @@ namespace UnityEngine
 
     public class Animator : Behaviour
     {
-        readonly HashSet<int> m_triggers = new HashSet<int>();
-
         /// <summary>FNV-1a 32-bit over the UTF-8 bytes of the name.</summary>
         public static int StringToHash(string name)
         {
@@ -76,7 +71,7 @@ namespace UnityEngine
             return (int)h;
         }
 
-        public void SetTrigger(string name) { m_triggers.Add(StringToHash(name)); }
+        public void SetTrigger(string name) { }
     }
 
     [Serializable]
@@ -95,7 +90,6 @@ namespace UnityEngine
         public Keyframe[] keys;
 
         public AnimationCurve(params Keyframe[] keys) { this.keys = keys; }
-        public int length { get { return keys.Length; } }
 
         public static AnimationCurve Linear(float timeStart, float valueStart, float timeEnd, float valueEnd)
         {

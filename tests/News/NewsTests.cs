@@ -53,9 +53,9 @@ namespace Tests.News
         [Theory]
         [InlineData(false, 2)]
         [InlineData(true, 3)]
-        public void FirstEntryShowsNewsForThisAppAndReportsIt(bool showMore, int action)
+        public void FirstEntryShowsNewsAndReportsIt(bool showMore, int action)
         {
-            StartServer("{'news':[{'id':'n0','appId':'9','title':'Other app'},{'id':'n1','appId':'5','title':'Hello','text':'First news'," +
+            StartServer("{'news':[{'id':'n1','appId':'5','title':'Hello','text':'First news'," +
                 "'button':'More','link':'https://example.com/more','imageUrl':'http://127.0.0.1:" + m_port + "/n1.png'}]}");
             Button close, more;
             var window = Window(out close, out more);

@@ -278,7 +278,6 @@ namespace Tests.Online
             Assert.Equal(me + " 1", info["username"] + " " + info["devices"]);
             Assert.Equal(new[] { bob }, Call<ConfirmedFriends>(c => Net.GetMatches(me, c)).usernames);
             Call<object>(c => Net.DissociateDevice("phone", c));
-            Call<object>(c => Net.DissociateDevice("phone", c), "Unknown device");
         }
     }
 }

@@ -186,7 +186,7 @@ namespace NorviVo.Network
                 data.additionalFields.Add("Name1", json["name1"]);
                 data.additionalFields.Add("Name2", json["name2"]);
 
-                string[] parts = json["history"].Split('-');
+                string[] parts = json["history"] != "null" ? json["history"].Split('-') : new string[0];
 
                 for (int i = 0; i < parts.Length; i++)
                 {

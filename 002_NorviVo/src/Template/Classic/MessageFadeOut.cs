@@ -8,7 +8,7 @@ namespace NorviVo.Template.Classic
     /// </summary>
     public class MessageFadeOut : MonoBehaviour
     {
-        private const float m_duration = 0.2f;
+        private const float DURATION = 0.2f;
         private CanvasGroup m_group;
 
         private void Awake()
@@ -19,7 +19,7 @@ namespace NorviVo.Template.Classic
 
         private void Update()
         {
-            m_group.alpha -= Time.deltaTime / m_duration;
+            m_group.alpha -= Time.deltaTime / DURATION;
             if (m_group.alpha <= 0.0f)
             {
                 Destroy(m_group);
