@@ -38,6 +38,7 @@ namespace NorviVo.Engine
                 // The language number is the position among value groups.
                 if (i_lang == lang)
                 {
+                    m_traductions = new string[mode.ChildNodes.Count];
                     int i_rdm = 0;
                     foreach (XmlNode rdm in mode)
                     {

@@ -9,9 +9,10 @@ namespace NorviVo.Engine
     public sealed class PlayersMask : ICloneable
     {
         /// <summary>
-        /// Setting the same value skips rebuilding the bit array.
+        /// Setting the same value skips rebuilding the bit array. IsRequired keeps 0 in the data, so
+        /// loading never falls back to the constructor's -1.
         /// </summary>
-        [ProtoMember(1)]
+        [ProtoMember(1, IsRequired = true)]
         public int value
         {
             get { return m_value; }

@@ -45,7 +45,7 @@ namespace NorviVo.Engine
 
         void Awake()
         {
-            if (m_instance == null)
+            if (m_instance == null || m_instance == this)
             {
                 m_instance = this;
                 // Survives scene loads, so the settings load only once.

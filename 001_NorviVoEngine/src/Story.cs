@@ -199,6 +199,7 @@ namespace NorviVo.Engine
             // Resetting fiction's story
             m_current = null;
             m_justLoadedNewFile = true;
+            m_currentLang = lang;
             // Slashes become dashes so the path works as a single key for saved data.
             m_currentFile = file.Replace('/', '-');
 
@@ -433,7 +434,7 @@ namespace NorviVo.Engine
             return true;
         }
 
-        void ManageMasks(List<IFictionObject> objs)
+        void ManageMasks(List<IFictionObject> objs, int tries = 0)
         {
             /* Si aucun des choix n'affecte le joueur courant
              * On passe au suivant et on recalcule les valeurs */
@@ -456,12 +457,12 @@ namespace NorviVo.Engine
                 if (!affectsNoOne)
                     break;
             }
-            // Retries with the next player; it never ends if no player between 0 and the player
-            // count matches any object.
-            if (affectsNoOne && objs.Count > 0)
+            // Retries with the next player, once around all of them; when none matches, the turn is
+            // back with the same player and every player-input object is removed below.
+            if (affectsNoOne && objs.Count > 0 && tries < m_playersNumber)
             {
                 NextPlayer();
-                ManageMasks(objs);
+                ManageMasks(objs, tries + 1);
                 return;
             }
 

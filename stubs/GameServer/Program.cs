@@ -465,19 +465,19 @@ namespace GameServer
                     room = FindRoom(f, "room", me);
                     if (room.left.Contains(true))
                         throw new Fail("Room closed");
-                    // The client sends the request number after the last accepted one; the reply (as for
-                    // check-room-update) gives the next one, which the client keeps as it is.
+                    // The client sends the request number after the last accepted one; the replies give the
+                    // number of accepted ones, as get-room-data does.
                     if (Number(f, "request") != room.request + 1)
                         throw new Fail("Wrong request number");
                     room.history.Add(Number(f, "punchline"));
                     room.request++;
                     Stamp(room);
-                    return Reply("request", room.request + 1, "datetime", room.datetime);
+                    return Reply("request", room.request, "datetime", room.datetime);
                 case "check-room-update":
                     me = Auth(f);
                     room = FindRoom(f, "room", me);
                     string since = f.ContainsKey("datetime") ? f["datetime"] : string.Empty;
-                    return Reply("request", room.request + 1, "datetime", room.datetime, "updated", room.datetime != since,
+                    return Reply("request", room.request, "datetime", room.datetime, "updated", room.datetime != since,
                         "closed", room.left.Contains(true), "history", History(room));
             }
 

@@ -23,7 +23,7 @@ namespace UnityEngine
         }
     }
 
-    public sealed class WWW : CustomYieldInstruction
+    public sealed class WWW : CustomYieldInstruction, IDisposable
     {
         readonly string m_url;
         readonly HttpCall m_call;
@@ -38,6 +38,9 @@ namespace UnityEngine
         public override bool keepWaiting { get { return !m_call.done; } }
         public string error { get { return m_call.done ? m_call.error : null; } }
         public string text { get { return m_call.done ? m_call.text : ""; } }
+
+        /// <summary>Nothing native is held here.</summary>
+        public void Dispose() { }
 
         /// <summary>A new texture from the downloaded image, named after the URL's file.</summary>
         public Texture2D texture

@@ -97,13 +97,13 @@ namespace Tests.Engine
         public void E6_CodedWordShowsCodeUntilTranslated()
         {
             var doc = new XmlDocument();
-            doc.LoadXml("<w><key>K</key><values><l><v>a</v><v>b</v></l><l><v>c</v><v>d</v></l></values></w>");
+            doc.LoadXml("<w><key>K</key><values><l><v>a</v><v>b</v></l><l><v>c</v><v>d</v><v>e</v></l></values></w>");
             var word = new CodedWord(doc.DocumentElement, "###", 1);
 
             Assert.Equal("K", word.key);
             Assert.Equal("###", word.GetValue());
             word.SetTraduction(9);
-            Assert.Equal("d", word.GetValue());
+            Assert.Equal("e", word.GetValue());
         }
 
         [Fact]

@@ -89,6 +89,15 @@ namespace Tests.Engine
             Assert.Equal(1, story.currentPlayer);
             story.Select(story.fictionObjects[2]);
             Assert.Equal(0, story.currentPlayer);
+
+            // A choice for a player the story does not have is offered to no one.
+            var ghost = Input("ghost");
+            ghost.mask = new PlayersMask { value = 4 };
+            Write("ghost", "Protobuf", 2, Line("A", "Start", 1), ghost);
+            story = Open("ghost");
+            story.Select(story.MoveNext()[0]);
+            Assert.Empty(story.MoveNext());
+            Assert.Equal(0, story.currentPlayer);
         }
 
         [Fact]
@@ -145,7 +154,7 @@ namespace Tests.Engine
         [InlineData(0, "None")]
         public void PlayersMaskTexts(int value, string text)
         {
-            var mask = new PlayersMask { value = value };
+            var mask = ProtoBuf.Serializer.DeepClone(new PlayersMask { value = value });
             Assert.Equal(text, mask.ToString());
             Assert.Equal(new[] { value == 0, value == -1, (value & 1) != 0, true },
                 new[] { mask.Nothing(), mask.Everything(), mask.AffectPlayer(0), mask.AffectPlayer(-1) });

@@ -1,12 +1,17 @@
+using NorviVo.Engine;
+using NorviVo.Engine.Effects;
 using NorviVo.Template.Classic;
 using NorviVo.Template.Classic.EventsHandlers;
+using ProtoBuf;
 using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
+using System.Linq;
 using System.Threading;
 using UnityEngine;
 using UnityEngine.Events;
+using UnityEngine.SceneManagement;
 using UnityEngine.StandIn;
 using Xunit;
 using static Tests.Engine.StoryFiles;
@@ -78,6 +83,12 @@ namespace Tests.Game
             Assert.Equal(1, endings);
             Assert.Equal(new[] { true, false }, inputs);
 
+            // Inserted into the queue that the tap emptied, the ending asks for the next tap.
+            queue.Insert(H("LaunchEnding"), ending);
+            Assert.Equal(new[] { true, false, true }, inputs);
+            queue.PressInput();
+            Assert.Equal(2, endings);
+
             // After a Wait, the next event waits 0.7 s, and a tap does not skip it.
             queue.Add(H("Wait"));
             PlayerLoop.Frame();
@@ -90,8 +101,89 @@ namespace Tests.Game
 
             queue.OnStartRecovery();
             queue.Add(H("LaunchEnding"), ending);
-            Assert.Equal(2, endings);
+            Assert.Equal(3, endings);
             Assert.Equal(string.Empty, queue.ToString());
+        }
+
+        [Fact]
+        public void LoadedLinesAndMessagesKeepWhatWasStored()
+        {
+            Settings();
+            ProtobufManager.Init();
+            Assert.Equal(0, Serializer.DeepClone(new CustomPunchline { botPriority = 0 }).botPriority);
+
+            // A message stored without a mask reaches the queue, for every player.
+            var queue = new GameObject("Queue").AddComponent<Queue>();
+            var message = Serializer.DeepClone(new AddNeutralMessage { mask = null });
+            message.Initialize(null, 0);
+            message.Play();
+            Assert.Equal(H("AddSystemMessage") + "\n - \n - ", queue.ToString());
+        }
+
+        /// <summary>Reads a singleton in its Awake, before the scene's own instance of it has woken.</summary>
+        public class EarlyReader : MonoBehaviour
+        {
+            public static Type type;
+
+            void Awake() { type.GetProperty("instance").GetValue(null); }
+        }
+
+        [Theory]
+        [InlineData(typeof(EngineSettings))]
+        [InlineData(typeof(NorviVoDebug))]
+        [InlineData(typeof(Language))]
+        public void ASceneSingletonReadBeforeItsAwakeStays(Type type)
+        {
+            Settings();
+            var scene = new GameObject("Scene");
+            scene.SetActive(false);
+            EarlyReader.type = type;
+            scene.AddComponent<EarlyReader>();
+            Component component = scene.AddComponent(type);
+            scene.SetActive(true);
+
+            Assert.True(component != null);
+            Assert.Same(component, type.GetProperty("instance").GetValue(null));
+        }
+
+        /// <summary>
+        /// The game scene's music and character, after a recovery that changed them, changed again, then
+        /// a recovery that did not.
+        /// </summary>
+        [Fact]
+        public void ALaterRecoveryKeepsTheMusicAndImageChosenSince()
+        {
+            Host.Reset();
+            SceneManager.LoadScene("OTC2");
+            ConsoleHost.Settle();
+            var music = UnityEngine.Object.FindObjectOfType<MusicManager>();
+            var character = GameObject.Find("Character").GetComponent<BackgroundItem>();
+            AudioSource[] sources = GameObject.Find("Music").GetComponentsInChildren<AudioSource>();
+            Func<string> heard = () =>
+            {
+                for (int i = 0; i < 300; i++)
+                    PlayerLoop.Frame();
+                return string.Join(" ", sources.Where(s => s.isPlaying && s.volume > 0.5f).Select(s => s.clip.name));
+            };
+            Action<Action> recovery = changes =>
+            {
+                music.OnStartRecovery();
+                character.OnStartRecovery();
+                changes();
+                music.OnEndRecovery();
+                character.OnEndRecovery();
+            };
+
+            music.Change("Musics/Waves", MusicManager.Mode.Loop);
+            Assert.Equal("Waves", heard());
+            recovery(() => { music.Change("Musics/Drone", MusicManager.Mode.Loop); character.Change("Characters/Keeper"); });
+            Assert.Equal("Drone", heard());
+
+            music.Change("Musics/Fanfare", MusicManager.Mode.Loop);
+            character.Change("Backgrounds/Cellar");
+            recovery(() => { });
+            Assert.Equal("Fanfare", heard());
+            Assert.Equal("Backgrounds/Cellar", character.last);
         }
 
         static GameData LoadSave()

@@ -95,18 +95,22 @@ namespace Tests.News
             Assert.False(SydatiaNewsConfig.newsSaved.isFirstLaunch);
         }
 
+        /// <summary>An outdated client's error is not one to log; an HTTP error status (a wrong page) is a failure.</summary>
         [Theory]
-        [InlineData("{'errorCode':3,'errorMessage':'ERROR_UNKNOWN_APP'}")]
-        [InlineData(null)]
-        public void FailedFetchIsLogged(string body)
+        [InlineData("{'errorCode':3,'errorMessage':'ERROR_UNKNOWN_APP'}", "", true)]
+        [InlineData("{'errorCode':1,'errorMessage':'ERROR_CLIENT_OUTDATED'}", "", false)]
+        [InlineData("{'news':[{'id':'a','title':'A'}]}", "/gone", true)]
+        [InlineData(null, "", true)]
+        public void FailedFetchIsLogged(string body, string page, bool logged)
         {
             if (body != null)
                 StartServer(body);
+            AbstractService.SERVER_URL += page;
             Button close, more;
             var window = Window(out close, out more);
             Run();
             Assert.False(window.content.activeSelf);
-            Assert.Contains("Can't get notification with AppId : 5", m_log.ToString());
+            Assert.Equal(logged, m_log.ToString().Contains("Can't get notification with AppId : 5"));
         }
 
         [Fact]

@@ -256,8 +256,17 @@ namespace Tests.Online
             Until(() => loaded);
             Assert.Equal("1 Bo Ann 0", string.Join(" ", data.data.player, data.data.additionalFields["Name1"], data.data.additionalFields["Name2"], data.GetPath().Length));
 
-            m_server.Post("delete-room", "token", bobToken, "id", room);
+            // Two saves in a row each go to the room.
             var errors = new List<string>();
+            data.Save(3, errors.Add);
+            Until(() => errors.Count == 1);
+            data.Save(5, errors.Add);
+            Until(() => errors.Count == 2);
+            Assert.Equal(new string[] { null, null }, errors);
+            Assert.Equal("3-5", (string)m_server.Post("get-room-data", "token", bobToken, "id", room)["history"]);
+
+            m_server.Post("delete-room", "token", bobToken, "id", room);
+            errors.Clear();
             Func<int> updates = () => { lock (m_server.log) return m_server.log.Count(line => line.StartsWith("POST /update-room")); };
             int before = updates();
             data.Save(3, errors.Add);

@@ -942,8 +942,8 @@ namespace NorviVo.Network
                     return;
                 }
 
-                // Stored as returned, without adding one, unlike GetRoomData.
-                m_requestID = int.Parse(json["request"]);
+                // The next request is the server's number plus one, as in GetRoomData.
+                m_requestID = int.Parse(json["request"]) + 1;
                 m_datetime = json["datetime"];
 
                 callback?.Invoke(null);
@@ -951,7 +951,7 @@ namespace NorviVo.Network
         }
 
         /// <summary>
-        /// Polls for changes since m_datetime and adopts the server's request number and timestamp.
+        /// Polls for changes since m_datetime and adopts the server's request number plus one and its timestamp.
         /// </summary>
         public void CheckRoomUpdate(Action<string, Dictionary<string, string>> callback)
         {
@@ -978,7 +978,7 @@ namespace NorviVo.Network
                     return;
                 }
 
-                m_requestID = int.Parse(json["request"]);
+                m_requestID = int.Parse(json["request"]) + 1;
                 m_datetime = json["datetime"];
 
                 callback?.Invoke(null, json);
@@ -997,6 +997,7 @@ namespace NorviVo.Network
             // The callback runs on the main thread after the download finishes; error is null or
             // empty on success.
             callback(www.error, www.text);
+            www.Dispose();
         }
 
         IEnumerator HTTPRequest(string url, WWWForm form, Action<string, string> callback)
@@ -1006,6 +1007,7 @@ namespace NorviVo.Network
             yield return www;
 
             callback(www.error, www.text);
+            www.Dispose();
         }
 
         IEnumerator HTTPRequest(string url, Dictionary<string, string> body, Action<string, string> callback)
@@ -1022,6 +1024,7 @@ namespace NorviVo.Network
             yield return www;
 
             callback(www.error, www.text);
+            www.Dispose();
         }
 
         /// <summary>

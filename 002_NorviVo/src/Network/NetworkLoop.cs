@@ -69,7 +69,8 @@ namespace NorviVo.Network
 
                 yield return this.m_async;
 
-                yield return new WaitForSeconds(this.m_delta);
+                if (!this.done)
+                    yield return new WaitForSeconds(this.m_delta);
             }
 
             // The first request goes out right away; only later rounds wait m_delta.

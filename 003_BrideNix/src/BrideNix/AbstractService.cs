@@ -101,8 +101,9 @@ namespace BrideNix
             yield return request.Send();
 
 
-            // Failure keeps the real response code; success is normalized to 200.
-            if (request.isError || request.responseCode < 0)
+            // Failure, an HTTP error status included, keeps the real response code; success is
+            // normalized to 200.
+            if (request.isError || request.responseCode < 0 || request.responseCode >= 400)
             {
                 if (SydatiaNewsConfig.showDebug)
                     Debug.Log("error : " + request.error);
@@ -116,6 +117,7 @@ namespace BrideNix
                 statusCode = 200;
                 response = request.downloadHandler.text;
             }
+            request.Dispose();
             OnFinished();
         }
 

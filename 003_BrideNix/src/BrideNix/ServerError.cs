@@ -6,11 +6,11 @@ namespace BrideNix
     public class ServerError
     {
         /// <summary>
-        /// Properties, not fields, so JsonUtility does not fill them from JSON.
+        /// Fields, not properties, so JsonUtility fills them from JSON.
         /// </summary>
-        public int errorCode { get; set; }
+        public int errorCode;
 
-        public string errorMessage { get; set; }
+        public string errorMessage;
 
         public override string ToString()
         {

@@ -12,7 +12,7 @@ namespace UnityEngine.Networking
         public string text { get { return m_call != null && m_call.done ? m_call.text : null; } }
     }
 
-    public class UnityWebRequest
+    public class UnityWebRequest : System.IDisposable
     {
         readonly Dictionary<string, string> m_headers = new Dictionary<string, string>();
         readonly string m_url;
@@ -45,5 +45,8 @@ namespace UnityEngine.Networking
         public string error { get { return isDone ? m_call.error : null; } }
         public long responseCode { get { return isDone ? m_call.code : -1; } }
         bool isDone { get { return m_call != null && m_call.done; } }
+
+        /// <summary>Nothing native is held here.</summary>
+        public void Dispose() { }
     }
 }

@@ -20,6 +20,16 @@ namespace NorviVo.Engine.Effects
 		
 		[NonSerialized] private Template.Classic.Queue m_queue;
 
+		/// <summary>
+		/// Defaults avoid null strings and a null mask when fields are missing from the data.
+		/// </summary>
+		public AddNeutralMessage()
+		{
+			skin = string.Empty;
+			mask = new PlayersMask();
+			m_text = string.Empty;
+		}
+
 		public override void Initialize(IStory story, int language)
 		{
 			base.Initialize(story, language);

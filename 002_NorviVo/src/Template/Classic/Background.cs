@@ -146,7 +146,7 @@ namespace NorviVo.Template.Classic
                 {
                     // currentName is the loaded asset's name, not its path; names missing from the
                     // table show an empty caption.
-                    m_name.Set(m_names.ContainsKey(currentName) ? m_names[currentName] : string.Empty);
+                    m_name.Set(m_names != null && m_names.ContainsKey(currentName) ? m_names[currentName] : string.Empty);
                 }
             }
             

@@ -93,6 +93,7 @@ namespace NorviVo.Template.Classic
             if (!string.IsNullOrEmpty(m_toLoadAfterRecovery))
             {
                 Change(m_toLoadAfterRecovery);
+                m_toLoadAfterRecovery = null;
             }
         }
 

@@ -23,11 +23,11 @@ namespace NorviVo.Template.Classic
 		[ProtoMember(1)] public sbyte recipient {get; set;}
 		[ProtoMember(2)] public string skin {get; set;}
 		/// <summary>
-		/// IsRequired keeps appears in the data even when false, so loading never falls back to the
-		/// constructor's true.
+		/// IsRequired keeps appears and botPriority in the data even when false or 0, so loading never
+		/// falls back to the constructor's true or 128.
 		/// </summary>
 		[ProtoMember(3, IsRequired=true)] public bool appears {get; set;}
-		[ProtoMember(4)] public byte botPriority {get; set;}
+		[ProtoMember(4, IsRequired=true)] public byte botPriority {get; set;}
 		
 		public override void Initialize(IStory story, int language)
 		{

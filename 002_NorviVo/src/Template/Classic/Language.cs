@@ -53,7 +53,7 @@ namespace NorviVo.Template.Classic
 		
 		private void Awake()
 		{
-			if (m_instance == null)
+			if (m_instance == null || m_instance == this)
 				m_instance = this;
 			else
 			{

@@ -15,7 +15,7 @@ namespace NorviVo.Template.Classic
         protected override void Awake()
         {
             base.Awake();
-            m_parent = GetComponentInParent<RectTransform>();
+            m_parent = transform.parent.GetComponentInParent<RectTransform>();
         }
 
         public override void OnStartRecovery()

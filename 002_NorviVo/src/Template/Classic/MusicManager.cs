@@ -63,8 +63,8 @@ namespace NorviVo.Template.Classic
         public void OnStartRecovery()
         {
             this.m_recovery = true;
-            // Only source1 is stopped and restarted here.
-            this.m_source1.Stop();
+            // Only the current source is stopped and restarted here.
+            this.m_current.Stop();
         }
 
         public void OnEndRecovery()
@@ -73,19 +73,20 @@ namespace NorviVo.Template.Classic
 
             if (string.IsNullOrEmpty(this.m_toLoadAfterRecovery))
             {
-                this.m_source1.Play();
+                this.m_current.Play();
                 return;
             }
 
             AudioClip clip = Resources.Load<AudioClip>(this.m_toLoadAfterRecovery);
+            this.m_toLoadAfterRecovery = null;
 
             if (clip == null || clip.name == this.m_current.clip.name)
             {
                 return;
             }
 
-            this.m_source1.clip = clip;
-            this.m_source1.Play();
+            this.m_current.clip = clip;
+            this.m_current.Play();
         }
 
         public void Change(string path, Mode mode)

@@ -222,6 +222,11 @@ namespace NorviVo.Template.Classic
             {
                 ExecuteEvent(hash, parameters);
             }
+            else if (m_queue.Count == 0)
+            {
+                // Into an empty queue an insert is an add, which sets the mode for the new head.
+                Add(hash, parameters);
+            }
             else
             {
                 // The mode and delay stay those computed for the previous head, so the inserted

@@ -248,14 +248,13 @@ namespace NorviVo.Template.Classic
                 skin += thisPlayer ? "1" : "2";
             }
 
-            Vector3 offset;
-            // The height is measured with the raw text, before the guillemets are stripped, unlike
-            // InternalAddMessage.
-            float height = m_creator.LightCreate(m_recoveryMessage, text, skin, (int) rectTransform.rect.width, out offset);
-
             // The text in argument contains or may contain engine tags that need to be striped
             text = text.Replace('«', ' ');
             text = text.Replace('»', ' ').Trim();
+
+            Vector3 offset;
+            // The height is measured with the stripped text, as in InternalAddMessage.
+            float height = m_creator.LightCreate(m_recoveryMessage, text, skin, (int) rectTransform.rect.width, out offset);
 
             m_flow.SimulateAddObject(height, offset, "Message", skin, text);
         }
